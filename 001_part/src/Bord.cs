@@ -1,0 +1,11 @@
+using UnityEngine;
+[System.Serializable]
+public partial class bord : MonoBehaviour {
+    public bord() {}
+    public virtual void Start() {
+        cam = GameObject.FindGameObjectWithTag("MainCamera").camera;
+        if (type == 1) { this.transform.position = cam.ScreenToWorldPoint(new Vector3(0f, 0f, 8f)); }
+        else if (type == 2) { this.transform.position = cam.ScreenToWorldPoint(new Vector3(Screen.width, 0f, 8f)); }
+    }
+    public virtual void  Main() {}
+}
