@@ -1,6 +1,8 @@
 using UnityEngine;
 [System.Serializable]
 public partial class bord : MonoBehaviour {
+    private Camera cam;
+    public int type;
     public bord() {}
     public virtual void Start() {
         cam = GameObject.FindGameObjectWithTag("MainCamera").camera;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using LitJson;
 using System.IO;
 using Ionic.Zip;
-using MiniJSON;
 
 public class ShopMenuMain : MonoBehaviour {
 

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ChargeRuby : MonoBehaviour {
+
+	public GameObject parentView;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MySetting : MonoBehaviour {
+
+	public GameObject parentView;
+}

@@ -1,0 +1,295 @@
+// The host's scene list (stands in for the Unity scene files, which are not in this project): for each scene the
+// root objects, the game scripts on them, and only the inspector values and tags that the code reads. Every other
+// object the scripts find by name is made by the engine's placeholder lookup.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Scenes
+{
+	// Registers every scene and the prefab list (Prefabs.Register).
+	public static void Register()
+	{
+		Scene("Intro", Intro);
+		Scene("Designer", Designer);
+		Scene("Coloring", Coloring);
+		Scene("Facing", Facing);
+		Scene("Stencil", Stencil);
+		Scene("MyAlbum", MyAlbum);
+		Scene("Tutorial", Tutorial);
+		Scene("ColouringDemo", ColouringDemo);
+		Scene("ImageProcessDemo", ImageProcessDemo);
+		Prefabs.Register();
+	}
+
+	// Roots are made inactive and switched on in order once the whole scene exists, so that each Awake
+	// finds the other roots' scripts in place (as in Unity, where the scene is loaded before any Awake).
+	static readonly List<GameObject> building = new List<GameObject>();
+
+	static void Scene(string name, Action build)
+	{
+		Engine.RegisterScene(name, () =>
+		{
+			building.Clear();
+			build();
+			List<GameObject> roots = new List<GameObject>(building);
+			building.Clear();
+			foreach (GameObject r in roots) r.SetActive(true);
+		});
+	}
+
+	static GameObject Root(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		building.Add(go);
+		return go;
+	}
+
+	static GameObject Prim(string name, float x, float y, float size)
+	{
+		GameObject go = GameObject.CreatePrimitive(PrimitiveType.Cube);
+		go.name = name;
+		go.SetActive(false);
+		building.Add(go);
+		go.transform.position = new Vector3(x, y, 0f);
+		go.transform.localScale = new Vector3(size, size, 0.1f);
+		return go;
+	}
+
+	// Object at a path under parent (made along the way); the tag when given.
+	internal static GameObject At(GameObject parent, string path, string tag = null)
+	{
+		GameObject go = parent.transform.Find(path).gameObject;
+		if (tag != null) go.tag = tag;
+		return go;
+	}
+
+	static Camera MakeCamera(GameObject go, string tag = null)
+	{
+		if (tag != null) go.tag = tag;
+		go.transform.localPosition = new Vector3(0f, 0f, -10f);
+		return go.AddComponent<Camera>();
+	}
+
+	// An NGUI screen: the root holding the menu script, with its "Camera".
+	static GameObject UiRoot(string name, string cameraTag = null)
+	{
+		GameObject root = Root(name);
+		MakeCamera(At(root, "Camera"), cameraTag);
+		return root;
+	}
+
+	static Camera Tk2dCamera()
+	{
+		return MakeCamera(Root("tk2dCamera"), "MainCamera");
+	}
+
+	// ---- the game's scenes ----
+
+	static void Intro()
+	{
+		GameObject menu = UiRoot("IntroMenu", "MainCamera");
+		At(menu, "Avatar/PanelAvatar/TexCharacter1", "0");
+		At(menu, "Avatar/PanelAvatar/TexCharacter2", "1");
+		menu.AddComponent<IntroMenu>();
+	}
+
+	static void Designer()
+	{
+		Tk2dCamera();
+		GameObject room = Root("WorkRoom");
+		At(room, "Point1").transform.localPosition = new Vector3(-240f, 315f, 0f);   // corners of the 480x630 design area
+		At(room, "Point2").transform.localPosition = new Vector3(240f, -315f, 0f);
+		GameObject menu = UiRoot("WorkRoomMenu");
+		string[][] tabs =
+		{
+			new[] { "DressTabMenu", "DressTab1_Stencil", "DressTab2_Dress", "DressTab3_Etc" },
+			new[] { "HairTabMenu", "HairTab1_Stencil", "HairTab2_HairStyle", "HairTab3_HairDeco" },
+			new[] { "AccessoryTabMenu", "AccessoryTab1_Stencil", "AccessoryTab2_Jewerly", "AccessoryTab3_BagShoes", "AccessoryTab4_Etc" },
+			new[] { "BackgroundTabMenu", "BackgroundTab1_Bg", "BackgroundTab2_Line", "BackgroundTab3_Load" },
+			new[] { "DecoTabMenu", "DecoTab1_Sticker", "DecoTab2_Frame", "DecoTab3_SpeechBubble", "DecoTab4_Text" },
+		};
+		foreach (string[] t in tabs)
+			for (int i = 1; i < t.Length; i++)
+				At(menu, "AnchorBottom/TabMenuRoot/" + t[0] + "/" + t[i], Convert.ToString(i - 1));
+
+		WorkRoom workRoom = room.AddComponent<WorkRoom>();
+		workRoom.colors = Palette(20);
+		workRoom.nGUICameras.Add(At(menu, "Camera").GetComponent<Camera>());
+		workRoom.nGUILayers = 1 << 8;   // the NGUI layer
+		menu.AddComponent<WorkRoomMenu>();
+	}
+
+	static void Coloring()
+	{
+		MakeCamera(Root("Main Camera"), "MainCamera");
+		GameObject pic = Root("ColouringPicture");
+		pic.AddComponent<BoxCollider>();
+		pic.AddComponent<CPKPicture>();
+		pic.AddComponent<ColouringPicture>().colors = Palette(30);
+
+		GameObject menu = UiRoot("ColoringMenu");
+		// the colour palette: a hue x saturation picture across the screen, its bottom 30 px above the screen's bottom
+		GameObject palette = At(menu, "AnchorBottom/PanelMenu/PalletteMenu/Color/ColorPaletteRoot/SprPalette");
+		palette.transform.localPosition = new Vector3(0f, -310f, 0f);
+		palette.transform.localScale = new Vector3(480f, 120f, 1f);
+		palette.AddComponent<BoxCollider>();
+		palette.AddComponent<UITexture>().mainTexture = PaletteTexture(480, 120);
+		palette.AddComponent<PaletteMotion>();
+		menu.AddComponent<ColoringMenu>();
+	}
+
+	static void Facing()
+	{
+		Tk2dCamera();
+		GameObject facing = Root("Facing");
+		GameObject face = At(facing, "SprFace");
+		face.AddComponent<BoxCollider>();
+		face.AddComponent<FaceMotion>();
+		At(facing, "SprMask").transform.localPosition = new Vector3(0f, 0f, -1f);
+		UiRoot("FaceMenu").AddComponent<FaceMenu>();
+	}
+
+	static void Stencil()
+	{
+		Tk2dCamera();
+		Root("StencilRoom").AddComponent<StencilRoom>();
+		GameObject menu = UiRoot("StencilRoomMenu");
+		At(menu, "AnchorBottom/PanelMenu");
+		menu.AddComponent<StencilRoomMenu>();
+	}
+
+	static void MyAlbum()
+	{
+		Tk2dCamera();
+		Root("Detailed").AddComponent<Detailed>();
+		UiRoot("MyAlbum").AddComponent<MyAlbum>();
+	}
+
+	static void Tutorial()
+	{
+		Tk2dCamera();
+		Root("TutoSwiper").AddComponent<TutoSwiper>();
+		UiRoot("Tutorial").AddComponent<Tutorial>();
+	}
+
+	// ---- the bundled kits' demo scenes ----
+
+	// Colouring kit demo, laid out in world units (about 32 px each): pictures on the left, the colouring
+	// picture in the middle, brushes and draw/fill on the right, colours below.
+	static void ColouringDemo()
+	{
+		MakeCamera(Root("Main Camera"), "MainCamera").orthographicSize = 12.5f;
+		GameObject app = Root("Application");
+		GameObject pic = Root("Colouring Picture");
+		pic.transform.position = new Vector3(0.5f, 1f, 0f);
+		pic.transform.localScale = new Vector3(9f, 9f, 1f);
+		pic.AddComponent<BoxCollider>();
+		CPKPicture picture = pic.AddComponent<CPKPicture>();
+		foreach (string layer in new[] { "Fill Layer 1", "Fill Layer 2", "Draw Layer", "Lines" }) At(pic, layer);
+
+		for (int i = 1; i <= 8; i++) Prim("Color-" + i, -6f + (i - 1) * 1.6f, -6f, 1.2f);
+		for (int i = 1; i <= 4; i++) Prim("Brush-" + i, 6.5f, 4.5f - (i - 1) * 1.5f, 1.2f);
+		Prim("Draw", 6.5f, -1.5f, 1.2f);
+		Prim("Fill", 6.5f, -3f, 1.2f);
+		Prim("Cube", 0f, -9.5f, 2f);
+		Prim("Pointer", 0f, 0f, 0.3f).transform.position = new Vector3(0f, 0f, -0.1f);
+		Root("BordLeft").AddComponent<bord>().type = 1;
+		Root("BordRight").AddComponent<bord>().type = 2;
+
+		CApplication ca = app.AddComponent<CApplication>();
+		ca.picture = picture;
+		ca.textures = new[] { LineArt(0), LineArt(1), LineArt(2) };
+		ca.colors = new[] { Color.red, new Color(1f, 0.5f, 0f), Color.yellow, Color.green, new Color(0f, 0.8f, 1f), Color.blue, new Color(0.6f, 0f, 0.8f), Color.black };
+		ca.sizes = new[] { 8, 14, 22, 36 };
+		ca.draw_normal = Solid(Color.gray);
+		ca.draw_over = Solid(Color.white);
+		ca.fill_normal = Solid(Color.gray);
+		ca.fill_over = Solid(Color.white);
+		ca.brush_normal = Solid(Color.gray);
+		ca.brush_selected = Solid(Color.white);
+		ca.solidMaterial = new Material(Shader.Find("Unlit/Texture"));
+		ca.borderMaterial = new Material(Shader.Find("Unlit/Color"));
+	}
+
+	static void ImageProcessDemo()
+	{
+		MakeCamera(Root("Main Camera"), "MainCamera");
+		GameObject cube = Prim("Cube", 0f, 0f, 200f);
+		Texture2D tex = new Texture2D(128, 128, TextureFormat.RGBA32, false);
+		for (int y = 0; y < 128; y++)
+			for (int x = 0; x < 128; x++)
+				tex.SetPixel(x, y, new Color(x / 127f, y / 127f, ((x / 16 + y / 16) % 2) * 0.8f));
+		tex.Apply();
+		cube.renderer.material.mainTexture = tex;
+		Example example = Root("Example").AddComponent<Example>();
+		example.tex = tex;
+		example.cube = cube;
+	}
+
+	// ---- inspector data: colours and small textures ----
+
+	static Color Hsv(float h, float s, float v)
+	{
+		h = (h - (float)Math.Floor(h)) * 6f;
+		int i = (int)h;
+		float f = h - i, p = v * (1f - s), q = v * (1f - s * f), t = v * (1f - s * (1f - f));
+		switch (i)
+		{
+			case 0: return new Color(v, t, p);
+			case 1: return new Color(q, v, p);
+			case 2: return new Color(p, v, t);
+			case 3: return new Color(p, q, v);
+			case 4: return new Color(t, p, v);
+			default: return new Color(v, p, q);
+		}
+	}
+
+	// black, white, grey, then hues in two brightnesses
+	static Color[] Palette(int n)
+	{
+		Color[] c = new Color[n];
+		c[0] = Color.black; c[1] = Color.white; c[2] = Color.gray;
+		for (int i = 3; i < n; i++) c[i] = Hsv((i - 3f) / (n - 3f), 1f, i % 2 == 0 ? 1f : 0.7f);
+		return c;
+	}
+
+	static Texture2D PaletteTexture(int w, int h)
+	{
+		Texture2D tex = new Texture2D(w, h, TextureFormat.RGBA32, false);
+		for (int y = 0; y < h; y++)
+			for (int x = 0; x < w; x++)
+				tex.SetPixel(x, y, Hsv((float)x / w, (float)y / (h - 1), 1f));
+		tex.Apply();
+		return tex;
+	}
+
+	static Texture2D Solid(Color c)
+	{
+		Texture2D tex = new Texture2D(16, 16, TextureFormat.RGBA32, false);
+		for (int y = 0; y < 16; y++)
+			for (int x = 0; x < 16; x++) tex.SetPixel(x, y, c);
+		tex.Apply();
+		return tex;
+	}
+
+	// 256x256 black line art on white: 0 = two rings, 1 = four boxes, 2 = a frame with diagonals
+	static Texture2D LineArt(int kind)
+	{
+		const int n = 256;
+		Texture2D tex = new Texture2D(n, n, TextureFormat.RGBA32, false);
+		for (int y = 0; y < n; y++)
+			for (int x = 0; x < n; x++)
+			{
+				float d = (float)Math.Sqrt((x - 128) * (x - 128) + (y - 128) * (y - 128));
+				bool line;
+				if (kind == 0) line = Math.Abs(d - 110) < 3 || Math.Abs(d - 60) < 3;
+				else if (kind == 1) line = Math.Abs(x % 124 - 6) < 3 || Math.Abs(y % 124 - 6) < 3;
+				else line = x < 6 || y < 6 || x > n - 7 || y > n - 7 || Math.Abs(x - y) < 3 || Math.Abs(x + y - (n - 1)) < 3;
+				tex.SetPixel(x, y, line ? Color.black : Color.white);
+			}
+		tex.Apply();
+		return tex;
+	}
+}
