@@ -49,7 +49,7 @@ public static class Program
 	}
 
 	// The folder holding Designer.csproj, searched upwards from the executable, then from the current folder.
-	static string RepoRoot()
+	public static string RepoRoot()
 	{
 		foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
 		{
@@ -59,12 +59,12 @@ public static class Program
 		return Directory.GetCurrentDirectory();
 	}
 
-	static void Frames(int n)
+	public static void Frames(int n)
 	{
 		for (int i = 0; i < n; i++) Engine.Frame();
 	}
 
-	static void Run(string line)
+	public static void Run(string line)
 	{
 		string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		string rest = line.Substring(w[0].Length).Trim();

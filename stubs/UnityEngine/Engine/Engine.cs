@@ -216,7 +216,7 @@ namespace UnityEngine
                 if (c.stopped || c.stack.Count == 0)
                 {
                     c.done = true;
-                    foreach (var w in coroutines.ToList()) if (w.waitFor == c && !w.done) Step(w);
+                    if (!c.stopped) foreach (var w in coroutines.ToList()) if (w.waitFor == c && !w.done) Step(w);
                     return;
                 }
                 var top = c.stack.Peek();

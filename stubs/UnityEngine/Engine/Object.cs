@@ -47,7 +47,7 @@ namespace UnityEngine
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var go = original as GameObject ?? (original as Component)?.gameObject;
             if (go == null) return original.CloneAsset();
-            var map = new Dictionary<object, object>();
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var copy = Copier.CopyTree(go, map);
             copy.name = go.name + "(Clone)";
             if (place != null) place(copy.transform);
@@ -102,6 +102,12 @@ namespace UnityEngine
             Engine.Refresh(this);
         }
         public bool CompareTag(string tag) { return this.tag == tag; }
+
+        internal void SetAsset(bool value)
+        {
+            asset = value;
+            foreach (var c in transform.children) c.gameObject.SetAsset(value);
+        }
 
         public Camera camera { get { return GetComponent<Camera>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -228,14 +234,8 @@ namespace UnityEngine
                 pairs.Add(new KeyValuePair<Component, Component>(c, nc));
             }
             foreach (var ch in src.transform.children) Build(ch.gameObject, t, map, pairs);
-            if (parent == null && !Engine.buildingAsset) { go.asset = false; SetAsset(go, false); Engine.roots.Add(go); }
+            if (parent == null && !Engine.buildingAsset) { go.SetAsset(false); Engine.roots.Add(go); }
             return go;
-        }
-
-        static void SetAsset(GameObject go, bool v)
-        {
-            go.asset = v;
-            foreach (var c in go.transform.children) SetAsset(c.gameObject, v);
         }
 
         static void CopyFields(object src, object dst, Type type, Dictionary<object, object> map)

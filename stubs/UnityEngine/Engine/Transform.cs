@@ -30,7 +30,7 @@ namespace UnityEngine
             Quaternion rot = rotation;
             Detach();
             parentInternal = p;
-            if (p != null) { p.children.Add(this); gameObject.asset = p.gameObject.asset; }
+            if (p != null) { p.children.Add(this); gameObject.SetAsset(p.gameObject.asset); }
             else if (!gameObject.asset) Engine.roots.Add(gameObject);
             if (worldPositionStays)
             {

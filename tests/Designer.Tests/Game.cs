@@ -1,0 +1,63 @@
+// Test helper: starts the game as the Player does (scene and prefab list, its commands), in a fresh
+// data folder, with the game server stand-in on a free loopback port.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Game : IDisposable
+{
+	public readonly GameServer Server;
+	public readonly string Data;
+	public readonly List<string> Log = new List<string>();
+
+	public Game(string scene = "Intro", string lang = "ko", bool server = true, string data = null)
+	{
+		Engine.Reset();
+		Data = data ?? Path.Combine(Path.GetTempPath(), "designer-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Data);
+		Application.dataPath = Path.Combine(Program.RepoRoot(), "apk");
+		Application.persistentDataPath = Data;
+		Engine.DeviceLanguage = lang;
+		Engine.Output = Log.Add;
+		if (server)
+		{
+			Server = new GameServer(0);
+			Server.Start();
+			Globals.SERVER_URL = Server.BaseUrl;
+		}
+		else Globals.SERVER_URL = "http://127.0.0.1:9";
+		Scenes.Register();
+		if (scene != null) Load(scene);
+	}
+
+	public void Load(string scene) { Application.LoadLevel(scene); Program.Frames(5); }
+
+	// One Player command, then the frames the Player runs after it.
+	public void Run(string command) { Program.Run(command); Program.Frames(5); }
+
+	public void Frames(int n) { Program.Frames(n); }
+
+	// Runs frames until the condition holds (at most max frames); returns whether it held.
+	public bool Until(Func<bool> condition, int max = 900)
+	{
+		for (int i = 0; i < max; i++) { if (condition()) return true; Engine.Frame(); }
+		return condition();
+	}
+
+	public bool Logged(string text) { return Log.Any(l => l.Contains(text)); }
+
+	public GameObject Find(string path) { return Program.FindPath(path); }
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Engine.Output = Console.WriteLine;
+		if (Server != null) Server.Stop();
+		try { Directory.Delete(Data, true); } catch (IOException) { }
+	}
+}
