@@ -217,11 +217,7 @@ public static class Scenes
 	{
 		MakeCamera(Root("Main Camera"), "MainCamera");
 		GameObject cube = Prim("Cube", 0f, 0f, 200f);
-		Texture2D tex = new Texture2D(128, 128, TextureFormat.RGBA32, false);
-		for (int y = 0; y < 128; y++)
-			for (int x = 0; x < 128; x++)
-				tex.SetPixel(x, y, new Color(x / 127f, y / 127f, ((x / 16 + y / 16) % 2) * 0.8f));
-		tex.Apply();
+		Texture2D tex = SamplePicture(256);
 		cube.renderer.material.mainTexture = tex;
 		Example example = Root("Example").AddComponent<Example>();
 		example.tex = tex;
@@ -229,6 +225,27 @@ public static class Scenes
 	}
 
 	// ---- inspector data: colours and small textures ----
+
+	// The image demo's picture: a sky ramp with a sun, striped hills and a brick house (smooth ramps, bright spots, thin lines, hard edges).
+	static Texture2D SamplePicture(int n)
+	{
+		Texture2D tex = new Texture2D(n, n, TextureFormat.RGBA32, false);
+		for (int y = 0; y < n; y++)
+			for (int x = 0; x < n; x++)
+			{
+				float u = x / (n - 1f), v = y / (n - 1f);
+				Color c = new Color(0.3f + 0.3f * v, 0.5f + 0.3f * v, 0.95f);
+				if ((x - 190) * (x - 190) + (y - 200) * (y - 200) < 26 * 26) c = new Color(1f, 0.95f, 0.5f);
+				if (v < 0.42f + 0.06f * (float)Math.Sin(x * 0.05f)) c = new Color(0.2f + 0.3f * u, 0.55f + 0.3f * v, 0.15f) * (x % 5 == 0 ? 0.55f : 1f);
+				if (x >= 40 && x < 110 && y >= 60 && y < 130) c = y % 6 == 0 ? new Color(0.4f, 0.1f, 0.1f) : new Color(0.8f, 0.2f, 0.15f);
+				if (x >= 60 && x < 90 && y >= 85 && y < 115) c = x == 75 || y == 100 ? new Color(0.35f, 0.2f, 0.1f) : new Color(1f, 0.9f, 0.6f);
+				if (y >= 130 && y < 165 && Math.Abs(x - 75) < 165 - y) c = new Color(0.35f, 0.2f, 0.1f);
+				c.a = 1f;
+				tex.SetPixel(x, y, c);
+			}
+		tex.Apply();
+		return tex;
+	}
 
 	static Color Hsv(float h, float s, float v)
 	{

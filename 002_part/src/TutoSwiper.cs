@@ -12,11 +12,6 @@ public class TutoSwiper : MonoBehaviour
     private Tutorial        tutorial;
     private StringBuilder   sb = new StringBuilder();
 
-    void Awake()
-    {
-        tutorial = GameObject.Find("Tutorial").GetComponent<Tutorial>();
-    }
-
     void OnDestroy()
     {
         centerPic   = null;
@@ -34,8 +29,12 @@ public class TutoSwiper : MonoBehaviour
         EasyTouch.On_SwipeEnd -= On_SwipeEnd;
     }
 
+    /// <summary>
+    /// 첫 페이지 (Tutorial.Start 에서 호출되므로 이때 Tutorial 을 찾는다)
+    /// </summary>
     public void SetGalleryCenterTexture()
     {
+        tutorial = GameObject.Find("Tutorial").GetComponent<Tutorial>();
         centerPic = CreatePage("CenterPicture", tutorial.selectedDetailIndex, 0.0f);
     }
 
@@ -124,7 +123,7 @@ public class TutoSwiper : MonoBehaviour
 
     private void On_SwipeEnd(Gesture gesture)
     {
-        if (gesture.fingerIndex == 0)
+        if (gesture.fingerIndex == 0 && centerPic != null)
         {
             if (gesture.swipe == EasyTouch.SwipeType.Left)
             {

@@ -138,7 +138,7 @@ namespace UnityEngine
         {
             var c = GetComponentOf(type);
             if (c == null && !destroyed && type.Assembly == typeof(GameObject).Assembly && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-                c = AddComponent(type);
+                c = AddComponent(type == typeof(Collider) ? typeof(BoxCollider) : type == typeof(Renderer) ? typeof(MeshRenderer) : type);
             return c;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

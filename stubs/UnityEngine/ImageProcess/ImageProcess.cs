@@ -33,19 +33,20 @@ public static class ImageProcess
 
 	private static float Lum(float r, float g, float b) { return 0.299f * r + 0.587f * g + 0.114f * b; }
 
-	// 3x3 convolution (row-major kernel, top row = upper neighbours), edges clamped; out = sum / div + offset
-	private static Color32[] Convolve(Color32[] px, int w, int h, float[] k, float div, float offset)
+	// convolution with a kw-wide kernel (row-major, top row = upper neighbours), edges clamped; out = sum / div + offset
+	private static Color32[] Convolve(Color32[] px, int w, int h, float[] k, int kw, float div, float offset)
 	{
+		int rx = kw / 2, ry = k.Length / kw / 2;
 		Color32[] o = new Color32[px.Length];
 		for (int y = 0; y < h; y++)
 			for (int x = 0; x < w; x++)
 			{
 				float r = 0, g = 0, b = 0;
-				for (int j = -1; j <= 1; j++)
-					for (int i = -1; i <= 1; i++)
+				for (int j = -ry; j <= ry; j++)
+					for (int i = -rx; i <= rx; i++)
 					{
 						Color32 c = px[Math.Clamp(y - j, 0, h - 1) * w + Math.Clamp(x + i, 0, w - 1)];
-						float f = k[(j + 1) * 3 + i + 1];
+						float f = k[(j + ry) * kw + i + rx];
 						r += c.r * f; g += c.g * f; b += c.b * f;
 					}
 				o[y * w + x] = new Color32(B(r / div + offset), B(g / div + offset), B(b / div + offset), px[y * w + x].a);
@@ -55,7 +56,7 @@ public static class ImageProcess
 
 	private static Texture2D Convolve(Texture2D src, float[] k, float div, float offset)
 	{
-		return Make(src, Convolve(src.GetPixels32(), src.width, src.height, k, div, offset));
+		return Make(src, Convolve(src.GetPixels32(), src.width, src.height, k, 3, div, offset));
 	}
 
 	public static Texture2D SetContrast(Texture2D tex, float contrast)
@@ -157,14 +158,20 @@ public static class ImageProcess
 	{
 		float[] k = { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
 		Color32[] px = tex.GetPixels32();
-		for (int i = 0; i < passes; i++) px = Convolve(px, tex.width, tex.height, k, 9, 0);
+		for (int i = 0; i < passes; i++) px = Convolve(px, tex.width, tex.height, k, 3, 9, 0);
 		return Make(tex, px);
 	}
 
-	// centre weight: a larger weight blurs less
-	public static Texture2D SetGaussianBlur(Texture2D tex, float weight)
+	// Gaussian reaching 'radius' pixels (sigma = radius / 3): a row pass, then a column pass
+	public static Texture2D SetGaussianBlur(Texture2D tex, float radius)
 	{
-		return Convolve(tex, new float[] { 1, 2, 1, 2, weight, 2, 1, 2, 1 }, 12 + weight, 0);
+		int n = Math.Max(1, (int)Math.Ceiling(radius));
+		double s = Math.Max(radius / 3.0, 0.5);
+		float[] k = new float[2 * n + 1];
+		float sum = 0;
+		for (int i = -n; i <= n; i++) sum += k[i + n] = (float)Math.Exp(-i * i / (2 * s * s));
+		Color32[] px = Convolve(tex.GetPixels32(), tex.width, tex.height, k, k.Length, sum, 0);
+		return Make(tex, Convolve(px, tex.width, tex.height, k, 1, sum, 0));
 	}
 
 	// centre weight (> 8): a smaller weight sharpens more
