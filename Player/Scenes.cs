@@ -148,13 +148,22 @@ public static class Scenes
 		face.AddComponent<BoxCollider>();
 		face.AddComponent<FaceMotion>();
 		At(facing, "SprMask").transform.localPosition = new Vector3(0f, 0f, -1f);
-		UiRoot("FaceMenu").AddComponent<FaceMenu>();
+		GameObject menu = UiRoot("FaceMenu");
+		GameObject slider = At(menu, "PanelEdit/SliderBrightness");   // 300 px wide, 340 px below the centre
+		slider.transform.localPosition = new Vector3(0f, -340f, 0f);
+		slider.AddComponent<BoxCollider>().size = new Vector3(300f, 40f, 1f);
+		menu.AddComponent<FaceMenu>();
 	}
 
 	static void Stencil()
 	{
 		Tk2dCamera();
-		Root("StencilRoom").AddComponent<StencilRoom>();
+		GameObject room = Root("StencilRoom");
+		room.transform.position = new Vector3(0f, 60f, 0f);   // 60 px above the centre, as MakeMaskedStencil's cut (y - 60) reads it
+		GameObject pattern = At(room, "Pattern");
+		pattern.AddComponent<BoxCollider>();
+		pattern.AddComponent<FaceMotion>();   // the pattern is fitted by touches as the face photo is
+		room.AddComponent<StencilRoom>();
 		GameObject menu = UiRoot("StencilRoomMenu");
 		At(menu, "AnchorBottom/PanelMenu");
 		menu.AddComponent<StencilRoomMenu>();

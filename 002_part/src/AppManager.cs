@@ -246,6 +246,12 @@ public class AppManager : MonoBehaviour
 		return Globals.itemPath + package + "/avatar/facemask_view_" + avatar + ".png";
 	}
 
+	//-- 폰이 찍거나 고른 얼굴 사진 (UnitySendMessage("AppManager", "SetPickedFacePath", path) 뒤에 FaceMenu.SetPickedPicture)
+	public void SetPickedFacePath(string path)
+	{
+		pickedFacePath = path;
+	}
+
 	public void AddDesignItemList(DItem di)
 	{
 		savedDesignItem.Add(di);

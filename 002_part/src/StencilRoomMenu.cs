@@ -258,11 +258,11 @@ public class StencilRoomMenu : MonoBehaviour
         //Bottom
         buttonMessage = this.btnPatternCamera.GetComponent<UIButtonMessage>();
         buttonMessage.target = this.gameObject;
-        buttonMessage.functionName = "MakePatternCameraButtonClicked";
+        buttonMessage.functionName = "CameraCameraClicked";
 
         buttonMessage = this.btnGallery.GetComponent<UIButtonMessage>();
         buttonMessage.target = this.gameObject;
-        buttonMessage.functionName = "MakePatternGalleryButtonClicked";
+        buttonMessage.functionName = "CameraAlbumClicked";
 
         buttonMessage = this.tab1_Pattern.GetComponent<UIButtonMessage>();
         buttonMessage.target = this.gameObject;

@@ -61,9 +61,10 @@ public class GameServer
 		string[,] designers = { { "Mina", "I love wedding dresses!" }, { "Jisoo", "Pink is my colour" }, { "Yuna", "" } };
 		for (int i = 0; i < designers.GetLength(0); i++)
 		{
-			User u = AddUser("designer" + (i + 1) + "@example.com", designers[i, 0]);
+			User u = AddUser(HashedEmail("designer" + (i + 1) + "@example.com"), designers[i, 0]);
 			u.Comment = designers[i, 1];
 			u.Face = "face_" + u.Code;
+			u.LastDay = DateTime.Today.AddDays(-1);	// came yesterday: today's first login earns the attendance reward
 		}
 		commands = new Dictionary<string, Func<User, JsonElement, object>>
 		{
@@ -141,6 +142,12 @@ public class GameServer
 		bool ok = u.Bought.Contains(p.Code) || p.Status == 3 || Pay(u, p.Ruby);
 		if (ok) u.Bought.Add(p.Code);
 		return new { result = ok ? 1 : 0, ruby = u.Ruby };
+	}
+
+	// The account as the phone sends it: SHA-256 of the e-mail, lower-case hex.
+	static string HashedEmail(string email)
+	{
+		return Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(email))).ToLowerInvariant();
 	}
 
 	bool Pay(User u, int price)

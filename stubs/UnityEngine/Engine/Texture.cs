@@ -177,7 +177,7 @@ namespace UnityEngine
                 if (!instanced) { shared = shared == null ? new Material(Shader.Find("Diffuse")) : new Material(shared); instanced = true; }
                 return shared;
             }
-            set { shared = value; instanced = true; }
+            set { shared = value; instanced = false; }
         }
     }
 
