@@ -14,17 +14,29 @@ public static class Prefabs
 		Script<ShopMenuDetail>("ShopMenuDetail");
 		Script<GalleryUpload>("GalleryUpload");
 		Script<WorkRoomItem>("WorkRoomItem");
-		Script<WorkRoomItem>("WorkRoomTextItem");
+		Engine.RegisterPrefab("WorkRoomTextItem", () =>
+		{
+			GameObject go = new GameObject("WorkRoomTextItem");
+			Scenes.At(go, "Texture").AddComponent<UILabel>().lineWidth = 440;   // wrap width of the text (WorkRoom divides by it)
+			go.AddComponent<WorkRoomItem>();
+			return go;
+		});
 		Script<TabMenuScrollItem>("TabMenuScrollItem");
 		Script<StencilScrollItem>("StencilScrollItem");
 		Engine.RegisterPrefab("Popup", Popup);
 		Engine.RegisterPrefab("Loading", WithCamera("Loading"));
 		Engine.RegisterPrefab("Progressing", WithCamera("Progressing"));
-		foreach (string name in new[] { "PackageScrollItem", "ShopMainScrollItem", "MyBookScrollItem", "FavorScrollItem", "MyAlbumScrollItem" })
+		foreach (string name in new[] { "PackageScrollItem", "ShopMainScrollItem", "MyBookScrollItem", "MyAlbumScrollItem" })
 		{
 			string n = name;
 			Engine.RegisterPrefab(n, () => new GameObject(n));
 		}
+		Engine.RegisterPrefab("FavorScrollItem", () =>
+		{
+			GameObject go = new GameObject("FavorScrollItem");
+			Scenes.At(go, "ChbDelete").AddComponent<UICheckbox>();   // the delete check box: clicks toggle it before the game first reads it
+			return go;
+		});
 		Engine.RegisterPrefab("GalleryDetailPicture", () =>
 		{
 			GameObject go = new GameObject("GalleryDetailPicture");

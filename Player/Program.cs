@@ -178,6 +178,7 @@ public static class Program
 			if (c == null) continue;
 			if (c is UILabel l) sb.Append(" label=\"").Append((l.text ?? "").Replace("\n", "\\n")).Append('"');
 			else if (c is UICheckbox cb) sb.Append(" checked=").Append(cb.isChecked ? "true" : "false");
+			else if (c is UIInput inp) sb.Append(" input=\"").Append(inp.text).Append("\" max=").Append(inp.maxChars);
 			else if (c is MonoBehaviour && c.GetType().Assembly != typeof(GameObject).Assembly) sb.Append(" [").Append(c.GetType().Name).Append(']');
 		}
 		Texture tex = Shown(go);

@@ -114,6 +114,14 @@ public static class Scenes
 			for (int i = 1; i < t.Length; i++)
 				At(menu, "AnchorBottom/TabMenuRoot/" + t[0] + "/" + t[i], Convert.ToString(i - 1));
 
+		// the item's scale and rotate buttons: wired in the inspector to WorkRoomMenu
+		foreach (string f in new[] { "ScaleDown", "ScaleUp", "RotateLeft", "RotateRight" })
+		{
+			UIButtonMessage msg = At(menu, "AnchorRight/ItemButtonRoot/Btn" + f).AddComponent<UIButtonMessage>();
+			msg.target = menu;
+			msg.functionName = "Item" + f + "Clicked";
+		}
+
 		WorkRoom workRoom = room.AddComponent<WorkRoom>();
 		workRoom.colors = Palette(20);
 		workRoom.nGUICameras.Add(At(menu, "Camera").GetComponent<Camera>());
@@ -125,18 +133,31 @@ public static class Scenes
 	{
 		MakeCamera(Root("Main Camera"), "MainCamera");
 		GameObject pic = Root("ColouringPicture");
+		pic.transform.position = new Vector3(0f, 85f, 0f);   // the picture fills the screen above the 170 px bottom menu
 		pic.AddComponent<BoxCollider>();
 		pic.AddComponent<CPKPicture>();
 		pic.AddComponent<ColouringPicture>().colors = Palette(30);
 
 		GameObject menu = UiRoot("ColoringMenu");
-		// the colour palette: a hue x saturation picture across the screen, its bottom 30 px above the screen's bottom
+		// the bottom menu starts raised (its checkbox on); the colour palette (hue x saturation) lies right of the
+		// 30 sample buttons, its pivot at the bottom-left, and comes in when Color moves to x -480: then 30 px above the bottom
+		At(menu, "AnchorBottom/PanelMenu/PalletteMenu").transform.localPosition = new Vector3(0f, 174f, 0f);
+		At(menu, "AnchorBottom/PanelMenu/PalletteMenu/ChbBackground").AddComponent<UICheckbox>().isChecked = true;
 		GameObject palette = At(menu, "AnchorBottom/PanelMenu/PalletteMenu/Color/ColorPaletteRoot/SprPalette");
-		palette.transform.localPosition = new Vector3(0f, -310f, 0f);
+		palette.transform.localPosition = new Vector3(240f, -544f, 0f);
 		palette.transform.localScale = new Vector3(480f, 120f, 1f);
-		palette.AddComponent<BoxCollider>();
+		palette.AddComponent<BoxCollider>().center = new Vector3(0.5f, 0.5f, 0f);
 		palette.AddComponent<UITexture>().mainTexture = PaletteTexture(480, 120);
 		palette.AddComponent<PaletteMotion>();
+		// the brush and eraser size sliders (300 px wide), in front of the bottom menu
+		foreach (string panel in new[] { "PanelBrushSize", "PanelEraserSize" })
+		{
+			GameObject slider = At(menu, panel + "/SliderBrush");
+			slider.transform.localPosition = new Vector3(0f, -300f, -1f);
+			slider.transform.localScale = new Vector3(300f, 40f, 1f);
+			slider.AddComponent<BoxCollider>();
+			slider.AddComponent<UISlider>();
+		}
 		menu.AddComponent<ColoringMenu>();
 	}
 

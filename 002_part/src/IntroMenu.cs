@@ -838,7 +838,7 @@ public class IntroMenu : MonoBehaviour
     	} else if (zipName == "F") {
         	lblLoading.text = StringText.Get(StringId.Str_ExtractingFail);
         	lblText.text = string.Empty;
-        	Directory.Delete(Globals.basePath);
+        	Directory.Delete(Globals.basePath, true);
         	Strings.ShowPopupMsg(0, gameObject, MsgId.Msg_ExtractingFailed, MsgType.Alert);
     	} else {
     		lblText.text = StringText.Get(StringId.Str_Extracting);
@@ -864,7 +864,7 @@ public class IntroMenu : MonoBehaviour
     	} else if (zipName == "F") {
         	lblLoading.text = StringText.Get(StringId.Str_ExtractingFail);
         	lblText.text = string.Empty;
-        	Directory.Delete(Globals.basePath);
+        	Directory.Delete(Globals.basePath, true);
         	Strings.ShowPopupMsg(0, gameObject, MsgId.Msg_ExtractingFailed, MsgType.Alert);
     	} else {
     		lblText.text = StringText.Get(StringId.Str_Extracting);

@@ -3093,7 +3093,7 @@ public class WorkRoomMenu : MonoBehaviour
         GameObject popup = sender.transform.parent.gameObject;
         PopupManager pMgr = popup.GetComponent<PopupManager>();
 
-        if (pMgr.msgId == MsgId.Msg_Leave)
+        if (pMgr.msgId == MsgId.Msg_ReturnToAvatarSelect)
         {
             if (sender.tag == "0")
             {

@@ -58,6 +58,7 @@ public class GameServer
 		items.Add(new Goods { Code = "hair_princess_1", Name = "Tiara Curls", Type = "2", Ruby = 50, Price = 1100, ZipSize = 3980 });
 		items.Add(new Goods { Code = "accessory_school_1", Name = "Ribbon Bag", Type = "2", Type2 = "1", Ruby = 40, Price = 1100, Sale = 10, ZipSize = 2870 });
 		items.Add(new Goods { Code = "deco_school_1", Name = "Star Stickers", Type = "1", Ruby = 20, Price = 1100, ZipSize = 1950 });
+		items.Add(new Goods { Code = "hair_wedding_1", Name = "Flower Crown", Type = "2", Status = 3, ZipSize = 2240 });
 		string[,] designers = { { "Mina", "I love wedding dresses!" }, { "Jisoo", "Pink is my colour" }, { "Yuna", "" } };
 		for (int i = 0; i < designers.GetLength(0); i++)
 		{
