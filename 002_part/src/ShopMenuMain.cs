@@ -184,7 +184,7 @@ public class ShopMenuMain : MonoBehaviour {
 		_tabSelected = TabName.Top;
 		isBanner = false;
 		isBannerStart = false;
-		curBannerIndex = 0;
+		curBannerIndex = -1;
 		sprBanner.SetActive (false);
 
 		SetLanguages ();

@@ -222,6 +222,12 @@ public class ColoringTests
 			game.Run("tap 140 310");                // the picture's bottom-left box
 			Assert.Equal((Color32)Color.red, app.picture.texture.GetPixels32()[30 * 256 + 30]);
 			Assert.Equal(White, app.picture.texture.GetPixels32()[200 * 256 + 200]);
+			game.Run("tap 448 544");                // Brush-1, then Draw
+			game.Run("tap 448 352");
+			Assert.Equal(8, app.picture.brushSize);
+			Assert.Same(app.brush_selected, game.Find("Brush-1").renderer.material.mainTexture);
+			Assert.Same(app.brush_normal, game.Find("Brush-3").renderer.material.mainTexture);
+			Assert.Equal(CPKPicture.CPKColouringType.DRAW, app.picture.type);
 			game.Run("tap 240 96");                 // Cube
 			Assert.Same(app.picture.texture, game.Find("Cube").renderer.material.mainTexture);
 		}
@@ -252,7 +258,7 @@ public class ColoringTests
 			cp.SetPicture(WriteLineArt(game, 200, 100));
 			game.Frames(2);
 			Assert.Equal(new Vector3(200f, 100f, 1f), cp.transform.localScale);
-			Assert.Equal(White, Px(pic, 100, 20));
+			Assert.Equal(White, Px(pic, 50, 20));
 		}
 	}
 }

@@ -37,6 +37,20 @@ public sealed class Game : IDisposable
 
 	public void Load(string scene) { Application.LoadLevel(scene); Program.Frames(5); }
 
+	// The default package as IntroMenu installs it (base zip, items/wedding_base -> items/wedding, the Korean tips), under the folder
+	// <code>, chosen with the avatar; its catalog entry says whether it is bought (else locked).
+	public void Install(string code = "wedding", bool bought = true, string avatar = "0")
+	{
+		string assets = Path.Combine(Application.dataPath, "assets");
+		System.IO.Compression.ZipFile.ExtractToDirectory(Path.Combine(assets, "wedding_package_base.zip"), Data, true);
+		Directory.Move(Globals.itemPath + "wedding_base", Globals.itemPath + "wedding");
+		System.IO.Compression.ZipFile.ExtractToDirectory(Path.Combine(assets, "wedding_package_kor.zip"), Data, true);
+		if (code != "wedding") Directory.Move(Globals.itemPath + "wedding", Globals.itemPath + code);
+		AppManager.Instance.packageSelected = code;
+		AppManager.Instance.avatarSelected = avatar;
+		AppManager.Instance.packageItems.Add(new PackageItem { code = code, name = code, isBuy = bought ? 1 : 0, isLock = !bought, rubyPrice = 300 });
+	}
+
 	// One Player command, then the frames the Player runs after it.
 	public void Run(string command) { Program.Run(command); Program.Frames(5); }
 

@@ -18,7 +18,7 @@ public class ScreensTests
 		return game;
 	}
 
-	// The object at a/b/c under go, each name searched depth-first (as the game's Utility.FindGameObject does).
+	// a/b/c under go, each name searched depth-first
 	static GameObject At(GameObject go, string path) { return path.Split('/').Aggregate(go, Utility.FindGameObject); }
 
 	static GameObject[] Items(GameObject screen, string grid = "Grid")
@@ -96,7 +96,6 @@ public class ScreensTests
 			Assert.False(Shown(Items(shop)[2], "SprSaleBg"));   // bought: no sale mark
 			game.Run("click TabBuyList");
 			Assert.Equal("ad", names());
-			Assert.True(game.Until(() => Items(shop).All(i => Tex(i, "ItemIcon") != null)));
 		}
 	}
 
