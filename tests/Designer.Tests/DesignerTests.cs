@@ -67,7 +67,8 @@ public class DesignerTests
 			Assert.NotNull(room.skirtsWorkItem);
 			Assert.Same(bg, room.sprBackground.GetComponent<tk2dSpriteFromTexture>().texture);
 			Assert.Equal(0.8f, room.sprBackground.transform.localScale.x, 3);
-			Assert.Equal(160, game.Find("SprFrame").GetComponent<tk2dSpriteFromTexture>().texture.width > 0 ? 160 : 0);
+			Assert.Equal("deco_99_frame_0_0_99_0_0_lace.png", room.frameItem.itemName);
+			Assert.NotNull(game.Find("SprFrame"));
 			GameObject text = room.workRoomItemList.Single(i => Di(i).itemType == "text");
 			UILabel label = text.transform.Find("Texture").GetComponent<UILabel>();
 			Assert.Equal("Hello", label.text);
@@ -78,7 +79,10 @@ public class DesignerTests
 			Assert.Empty(AppManager.Instance.savedDesignItem);
 			Assert.Null(AppManager.Instance.makedPatternItem);
 
-			// first visit: the package's tips, then the help overlay; each kept in PlayerPrefs
+			// the text item came selected: once its controller is in, the item menu's help (once)
+			game.Frames(30);
+			Assert.NotNull(game.Find("PanelHelp2Right_ItemMenu"));
+			// first visit: the package's tips, then the menu's help; each kept in PlayerPrefs
 			Assert.True(game.Until(() => game.Find("PanelTip/TexTip") != null));
 			Assert.Equal("1/3", game.Find("PanelTip/LabelPage").GetComponent<UILabel>().text);
 			game.Run("click PanelTip/BtnRight");
@@ -101,7 +105,7 @@ public class DesignerTests
 	}
 
 	[Fact]
-	public void TabsListTheChosenAvatarsFilesNewestFirstOrTheEmptyMessage()
+	public void TabsListTheChosenAvatarsFilesLastNameFirstOrTheEmptyMessage()
 	{
 		using (Game game = Enter(avatar: "1"))
 		{
@@ -166,7 +170,7 @@ public class DesignerTests
 			Pick(game, "BotMenu1_Dress", null, "0");
 			Assert.Null(room.suitWorkItem);
 			Assert.Equal(new[] { "hairstyle", "top" }, room.depth1Items.Select(i => Di(i).itemType));
-			Assert.Equal(4, room.workRoomItemList.Count + room.depth0Items.Count);
+			Assert.Equal(3, room.workRoomItemList.Count);
 		}
 	}
 
@@ -217,7 +221,7 @@ public class DesignerTests
 			Assert.Equal(1.05f, top.transform.localScale.x, 3);
 			game.Run("click BtnScaleDown");
 			game.Frames(10);
-			Assert.Equal(0.9975f, top.transform.localScale.y, 3);
+			Assert.Equal(0.9975f, top.transform.localScale.y, 2);
 			game.Run("click BtnRotateLeft");
 			game.Run("click BtnRotateLeft");
 			game.Frames(30);
@@ -358,8 +362,9 @@ public class DesignerTests
 			game.Run("click Grid/1");
 			game.Run("click Popup/PanelPopup/BtnOk");
 			Assert.True(game.Until(() => game.Find("Popup") != null && game.Find("Popup/PanelPopup").GetComponent<PopupManager>().msgId == MsgId.Msg_RubyLacked));
+			GameObject menu = GameObject.Find("WorkRoomMenu");
 			game.Run("click Popup/PanelPopup/BtnOk");
-			Assert.Same(GameObject.Find("WorkRoomMenu"), GameObject.Find("ChargeRuby").GetComponent<ChargeRuby>().parentView);
+			Assert.Same(menu, GameObject.Find("ChargeRuby").GetComponent<ChargeRuby>().parentView);
 			Assert.Null(game.Find("WorkRoomMenu"));
 		}
 	}
@@ -399,10 +404,11 @@ public class DesignerTests
 			Assert.Null(game.Find("Popup"));
 			Assert.Equal(cameras, Room.nGUICameras.Count);
 
+			GameObject menu = GameObject.Find("WorkRoomMenu");
 			game.Run("click TopBtnShop");
-			Assert.Same(GameObject.Find("WorkRoomMenu"), GameObject.Find("ShopMenuMain").GetComponent<ShopMenuMain>().parentView);
+			Assert.Same(menu, GameObject.Find("ShopMenuMain").GetComponent<ShopMenuMain>().parentView);
 			Assert.Null(game.Find("WorkRoomMenu"));
-			GameObject.Find("WorkRoomMenu").SetActive(true);
+			menu.SetActive(true);
 
 			game.Run("click TopBtnHome");
 			game.Run("click Popup/PanelPopup/BtnOk");

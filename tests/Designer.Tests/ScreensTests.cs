@@ -142,17 +142,29 @@ public class ScreensTests
 			GameObject shop = OpenShop(game);
 			ShopMenuMain main = shop.GetComponent<ShopMenuMain>();
 			Assert.True(game.Until(() => game.Find("SprBanner") != null && Tex(shop, "SprBanner") != null));
-			Texture first = Tex(shop, "SprBanner");
-			int index = (int)Field(main, "curBannerIndex");
+			Func<int, Color32> served = i =>
+			{
+				var t = new Texture2D(2, 2);
+				t.LoadImage(new System.Net.Http.HttpClient().GetByteArrayAsync(Globals.SERVER_URL + "/img/banner_" + i + ".png").Result);
+				return t.GetPixels32()[0];
+			};
+			Func<Color32> shown = () => ((Texture2D)Tex(shop, "SprBanner")).GetPixels32()[0];
+			Action fiveSecondsLater = () =>
+			{
+				Texture before = Tex(shop, "SprBanner");
+				main.GetType().GetField("bannerShowTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, DateTime.Now.AddSeconds(-6));
+				Assert.True(game.Until(() => Tex(shop, "SprBanner") != before));
+			};
+			Assert.Equal(served(1), shown());
 			game.Frames(30);
-			Assert.Equal(index, (int)Field(main, "curBannerIndex"));
-			main.GetType().GetField("bannerShowTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, DateTime.Now.AddSeconds(-6));
-			Assert.True(game.Until(() => Tex(shop, "SprBanner") != first));
-			Assert.Equal((index + 1) % 2, (int)Field(main, "curBannerIndex"));
+			Assert.Equal(0, (int)Field(main, "curBannerIndex"));
+			fiveSecondsLater();
+			Assert.Equal(served(2), shown());
+			fiveSecondsLater();
+			Assert.Equal(served(1), shown());
 
-			string code = ((System.Collections.Generic.List<string>)Field(main, "bannerCodes"))[(index + 1) % 2];
 			game.Run("click SprBanner");
-			Assert.Equal(code, AppManager.Instance.buyingShopItem.code);
+			Assert.Equal("dress_princess_1", AppManager.Instance.buyingShopItem.code);
 			Assert.Equal(ShopMenuDetail.DetailMode.BuyShopItem, game.Find("ShopMenuDetail").GetComponent<ShopMenuDetail>().CurDetailMode);
 
 			UnityEngine.Object.Destroy(game.Find("ShopMenuDetail"));
