@@ -79,6 +79,7 @@ public class AppManager : MonoBehaviour
 		userInfo = new UserInfo();
 		userInfo.hashedEmail = AndroidInterface.Instance.GetHashedEmail();
 		packageItems.Clear();
+		System.IO.Directory.CreateDirectory(Globals.patternPath + Globals.strMyPattern);
 		Reset();
 	}
 
@@ -250,6 +251,24 @@ public class AppManager : MonoBehaviour
 	public void SetPickedFacePath(string path)
 	{
 		pickedFacePath = path;
+	}
+
+	//-- 폰이 마스크로 잘라 만든 얼굴 파일 (UnitySendMessage("AppManager", "SetMaskedFacePath", path)): 디자인 화면으로
+	public void SetMaskedFacePath(string path)
+	{
+		maskedFacePath = path;
+		HideProgressing();
+		Application.LoadLevel("Designer");
+	}
+
+	//-- 폰이 스텐실로 잘라 만든 패턴 옷 파일 (UnitySendMessage("AppManager", "SetMakedPattern", path)): 고른 스텐실 아이템에 담아 디자인 화면으로
+	public void SetMakedPattern(string path)
+	{
+		makedPatternItem = DItem.CreateItem(stencilSelectedItem);
+		makedPatternItem.itemPath = path.Substring(0, path.LastIndexOf('/') + 1);
+		makedPatternItem.itemName = path.Substring(path.LastIndexOf('/') + 1);
+		HideProgressing();
+		Application.LoadLevel("Designer");
 	}
 
 	public void AddDesignItemList(DItem di)
