@@ -8,17 +8,6 @@ public class FacingStencilTests
 {
 	const string Stencil = "dress/stencil/dress_99_suit_1_0_99_25_100_stencildress.png";
 
-	// The default package installed as IntroMenu leaves it (items/wedding), chosen with avatar 0.
-	static string Install(Game game, bool bought = true)
-	{
-		ZipFile.ExtractToDirectory(Path.Combine(Application.dataPath, "assets/wedding_package_base.zip"), game.Data);
-		Directory.Move(Globals.itemPath + "wedding_base", Globals.itemPath + "wedding");
-		AppManager.Instance.packageSelected = "wedding";
-		AppManager.Instance.avatarSelected = "0";
-		AppManager.Instance.packageItems.Add(new PackageItem { code = "wedding", name = "Wedding", isBuy = bought ? 1 : 0, isLock = !bought, rubyPrice = 300 });
-		return Globals.itemPath + "wedding/";
-	}
-
 	// An 80x60 photo: top half red, bottom half blue.
 	static string Photo(Game game)
 	{
@@ -40,7 +29,7 @@ public class FacingStencilTests
 	static Game Facing(Vector3 pos, Vector3 scale, Quaternion rot)
 	{
 		Game game = new Game(null, server: false);
-		Install(game);
+		game.Install();
 		AppManager.Instance.faceCameraMode = 3;
 		AppManager.Instance.pickedFacePath = Photo(game);
 		AppManager.Instance.pickedFacePath_pos = pos;
@@ -94,7 +83,7 @@ public class FacingStencilTests
 		foreach (var mode in new[] { (1, "device: takeFace"), (2, "device: selectFace") })
 			using (var game = new Game(null, server: false))
 			{
-				Install(game);
+				game.Install();
 				AppManager.Instance.faceCameraMode = mode.Item1;
 				game.Load("Facing");
 				Assert.True(game.Logged(mode.Item2));
@@ -155,6 +144,33 @@ public class FacingStencilTests
 	}
 
 	[Fact]
+	public void PhoneAnswers_MaskedFaceAndPatternComeBackToTheDesigner()
+	{
+		using (var game = Facing(Vector3.zero, Vector3.one, Quaternion.identity))
+		{
+			string pkg = Globals.itemPath + "wedding/", face = "avatar_0_face_0_0_99_50_20_masked.png", dress = "dress_99_suit_1_0_99_25_100_masked.png";
+			AppManager.Instance.faceWorkItem = DItem.CreateItem(pkg + "avatar/avatar_0_face_0_0_99_50_20_face.png");
+			Next(game);
+			File.Copy(pkg + "avatar/avatar_0_face_0_0_99_50_20_face.png", Globals.basePath + face);
+			game.Run("call AppManager SetMaskedFacePath " + Globals.basePath + face);
+			Assert.Equal("Designer", Engine.CurrentScene, true);
+			Assert.False(AppManager.Instance.IsProgressing());
+			WorkRoom room = GameObject.Find("WorkRoom").GetComponent<WorkRoom>();
+			Assert.True(game.Until(() => room.faceWorkItem != null && AppManager.Instance.faceInputed));
+			Assert.Equal(face, room.faceWorkItem.GetComponent<WorkRoomItem>().DesignItem.itemName);
+
+			AppManager.Instance.stencilSelectedItem = DItem.CreateItem(pkg + Stencil);
+			AppManager.Instance.stencilSelectedItem.saved_stencil_path = pkg + Stencil;
+			File.Copy(pkg + Stencil, Globals.basePath + dress);
+			game.Run("call AppManager SetMakedPattern " + Globals.basePath + dress);
+			Assert.True(game.Until(() => room == null && GameObject.Find("WorkRoom").GetComponent<WorkRoom>().workRoomItemList.Count > 2));
+			DItem made = GameObject.Find("WorkRoom").GetComponent<WorkRoom>().workRoomItemList.Select(i => i.GetComponent<WorkRoomItem>().DesignItem).Single(d => d.itemName == dress);
+			Assert.Equal(pkg + Stencil, made.saved_stencil_path);
+			Assert.Equal("suit", made.itemType);
+		}
+	}
+
+	[Fact]
 	public void CutRules_PhotoPartlyOutsideTheMaskAndRotation()
 	{
 		using (var game = Facing(new Vector3(60f, 0f, 0f), Vector3.one, Quaternion.identity))
@@ -183,7 +199,8 @@ public class FacingStencilTests
 	static Game StencilRoom(bool bought = true, bool saved = false)
 	{
 		Game game = new Game(null);
-		string pkg = Install(game, bought);
+		game.Install(bought: bought);
+		string pkg = Globals.itemPath + "wedding/";
 		Directory.CreateDirectory(Globals.patternPath + "pattern");
 		Directory.CreateDirectory(Globals.patternPath + "mypattern");
 		File.Copy(pkg + "pattern/pattern_01.png", Globals.patternPath + "pattern/saved_01.png");
@@ -315,7 +332,7 @@ public class FacingStencilTests
 			Assert.Equal(new[] { false, false, false, false, true, true, true },
 				Enumerable.Range(0, 7).Select(i => game.Find("Grid/" + i).GetComponent<StencilScrollItem>().Locked));
 			game.Run("click Grid/5");
-			Assert.Equal("Wedding 패키지를 루비 300개로 평생 소장할까요?", game.Find("PanelPopup/LblMsg").GetComponent<UILabel>().text);
+			Assert.Equal("wedding 패키지를 루비 300개로 평생 소장할까요?", game.Find("PanelPopup/LblMsg").GetComponent<UILabel>().text);
 			Assert.False(game.Find("StencilRoom").GetComponent<StencilRoom>().patternUpdated);
 			AppManager.Instance.userInfo.userCode = Login(game);
 			game.Run("click PanelPopup/BtnOk");
