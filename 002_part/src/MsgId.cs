@@ -21,7 +21,6 @@ public enum MsgId
 	Msg_BuyedLifePackage,
 	Msg_ItemToPackageBuyYudo,
 	Msg_ReturnToAvatarSelect,
-	Msg_Leave,
 	Msg_SaveDesign,
 	Msg_PatternNotSelected,
 	Msg_MyPatternUsed,

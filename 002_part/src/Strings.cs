@@ -27,7 +27,6 @@ public class Strings
 		{ MsgId.Msg_BuyedLifePackage,		new string[] { "{0} 패키지를 구매했어요.\n모든 아이템을 쓸 수 있어요.", "You bought the {0} package.\nAll its items are open." } },
 		{ MsgId.Msg_ItemToPackageBuyYudo,	new string[] { "먼저 {0} 패키지가 있어야 해요.\n패키지를 볼까요?", "This item needs the {0} package.\nShow the package?" } },
 		{ MsgId.Msg_ReturnToAvatarSelect,	new string[] { "캐릭터 선택으로 돌아갈까요?\n지금 옷은 사라져요.", "Go back to the character choice?\nThe current design will be lost." } },
-		{ MsgId.Msg_Leave,					new string[] { "작업실을 나갈까요?", "Leave the work room?" } },
 		{ MsgId.Msg_SaveDesign,				new string[] { "디자인을 저장할까요?", "Save your design?" } },
 		{ MsgId.Msg_PatternNotSelected,		new string[] { "패턴을 먼저 골라 주세요.", "Choose a pattern first." } },
 		{ MsgId.Msg_MyPatternUsed,			new string[] { "내 패턴을 쓰려면 루비 5개가 필요해요.\n루비를 충전할까요?", "Using your own pattern costs 5 ruby.\nCharge ruby now?" } },
