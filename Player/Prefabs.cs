@@ -71,20 +71,16 @@ public static class Prefabs
 	{
 		GameObject root = WithCamera("Popup")();
 		GameObject panel = Scenes.At(root, "PanelPopup");
-		panel.AddComponent<UIPanel>();
-		panel.AddComponent<PopupManager>().uiRoot = root;
-		Scenes.At(panel, "LblMsg").AddComponent<UILabel>();
-		Button(panel, "BtnOk", "0", -80f, "OK");
-		Button(panel, "BtnNo", "1", 80f, "NO");
+		panel.AddComponent<PopupManager>();
+		Button(panel, "BtnOk", "0", -80f);
+		Button(panel, "BtnNo", "1", 80f);
 		return root;
 	}
 
-	static void Button(GameObject panel, string name, string tag, float x, string text)
+	static void Button(GameObject panel, string name, string tag, float x)
 	{
 		GameObject btn = Scenes.At(panel, name, tag);
 		btn.transform.localPosition = new Vector3(x, -60f, 0f);
 		btn.AddComponent<BoxCollider>().size = new Vector3(140f, 60f, 1f);
-		btn.AddComponent<UIButtonMessage>();
-		Scenes.At(btn, "Label").AddComponent<UILabel>().text = text;
 	}
 }

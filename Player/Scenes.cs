@@ -72,11 +72,11 @@ public static class Scenes
 		return go.AddComponent<Camera>();
 	}
 
-	// An NGUI screen: the root holding the menu script, with its "Camera".
-	static GameObject UiRoot(string name, string cameraTag = null)
+	// An NGUI screen whose script reads its "Camera": the root holding the menu script, with that camera.
+	static GameObject UiRoot(string name)
 	{
 		GameObject root = Root(name);
-		MakeCamera(At(root, "Camera"), cameraTag);
+		MakeCamera(At(root, "Camera"));
 		return root;
 	}
 
@@ -89,7 +89,7 @@ public static class Scenes
 
 	static void Intro()
 	{
-		GameObject menu = UiRoot("IntroMenu", "MainCamera");
+		GameObject menu = Root("IntroMenu");
 		At(menu, "Avatar/PanelAvatar/TexCharacter1", "0");
 		At(menu, "Avatar/PanelAvatar/TexCharacter2", "1");
 		menu.AddComponent<IntroMenu>();
@@ -131,7 +131,6 @@ public static class Scenes
 
 	static void Coloring()
 	{
-		MakeCamera(Root("Main Camera"), "MainCamera");
 		GameObject pic = Root("ColouringPicture");
 		pic.transform.position = new Vector3(0f, 85f, 0f);   // the picture fills the screen above the 170 px bottom menu
 		pic.AddComponent<BoxCollider>();
@@ -163,13 +162,11 @@ public static class Scenes
 
 	static void Facing()
 	{
-		Tk2dCamera();
 		GameObject facing = Root("Facing");
 		GameObject face = At(facing, "SprFace");
 		face.AddComponent<BoxCollider>();
 		face.AddComponent<FaceMotion>();
-		At(facing, "SprMask").transform.localPosition = new Vector3(0f, 0f, -1f);
-		GameObject menu = UiRoot("FaceMenu");
+		GameObject menu = Root("FaceMenu");
 		GameObject slider = At(menu, "PanelEdit/SliderBrightness");   // 300 px wide, 340 px below the centre
 		slider.transform.localPosition = new Vector3(0f, -340f, 0f);
 		slider.AddComponent<BoxCollider>().size = new Vector3(300f, 40f, 1f);
@@ -192,16 +189,14 @@ public static class Scenes
 
 	static void MyAlbum()
 	{
-		Tk2dCamera();
 		Root("Detailed").AddComponent<Detailed>();
 		UiRoot("MyAlbum").AddComponent<MyAlbum>();
 	}
 
 	static void Tutorial()
 	{
-		Tk2dCamera();
 		Root("TutoSwiper").AddComponent<TutoSwiper>();
-		UiRoot("Tutorial").AddComponent<Tutorial>();
+		Root("Tutorial").AddComponent<Tutorial>();
 	}
 
 	// ---- the bundled kits' demo scenes ----
@@ -217,14 +212,12 @@ public static class Scenes
 		pic.transform.localScale = new Vector3(9f, 9f, 1f);
 		pic.AddComponent<BoxCollider>();
 		CPKPicture picture = pic.AddComponent<CPKPicture>();
-		foreach (string layer in new[] { "Fill Layer 1", "Fill Layer 2", "Draw Layer", "Lines" }) At(pic, layer);
 
 		for (int i = 1; i <= 8; i++) Prim("Color-" + i, -6f + (i - 1) * 1.6f, -6f, 1.2f);
 		for (int i = 1; i <= 4; i++) Prim("Brush-" + i, 6.5f, 4.5f - (i - 1) * 1.5f, 1.2f);
 		Prim("Draw", 6.5f, -1.5f, 1.2f);
 		Prim("Fill", 6.5f, -3f, 1.2f);
 		Prim("Cube", 0f, -9.5f, 2f);
-		Prim("Pointer", 0f, 0f, 0.3f).transform.position = new Vector3(0f, 0f, -0.1f);
 		Root("BordLeft").AddComponent<bord>().type = 1;
 		Root("BordRight").AddComponent<bord>().type = 2;
 
@@ -245,7 +238,6 @@ public static class Scenes
 
 	static void ImageProcessDemo()
 	{
-		MakeCamera(Root("Main Camera"), "MainCamera");
 		GameObject cube = Prim("Cube", 0f, 0f, 200f);
 		Texture2D tex = SamplePicture(256);
 		cube.renderer.material.mainTexture = tex;

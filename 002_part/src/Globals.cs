@@ -82,7 +82,6 @@ public class Globals
 
 	public enum Toggle
 	{
-		Off,
-		On,
+		On = 1,
 	}
 }

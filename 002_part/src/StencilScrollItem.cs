@@ -7,7 +7,6 @@ using UnityEngine;
 public class StencilScrollItem : TabMenuScrollItem
 {
     private GameObject      btnDelete;                      // 내 패턴 삭제 버튼
-    private bool            deleted = false;
 
     protected override void Awake()
     {
@@ -24,12 +23,7 @@ public class StencilScrollItem : TabMenuScrollItem
 
     public bool Deleted
     {
-        get { return deleted; }
-        set
-        {
-            deleted = value;
-            btnDelete.SetActive(value);
-        }
+        set { btnDelete.SetActive(value); }
     }
 
     public void SetStencilItem(string spriteName)

@@ -16,7 +16,6 @@ public class TabMenuScrollItem : MonoBehaviour
     private GameObject      sprLock;
     private GameObject      sprNew;
     private bool            locked = false;
-    private bool            newFeatured = false;
 
     protected virtual void Awake()
     {
@@ -47,12 +46,7 @@ public class TabMenuScrollItem : MonoBehaviour
 
     public bool NewFeatured
     {
-        get { return newFeatured; }
-        set
-        {
-            newFeatured = value;
-            sprNew.SetActive(value);
-        }
+        set { sprNew.SetActive(value); }
     }
 
     /// <summary>

@@ -179,7 +179,7 @@ public class GameServer
 		return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
 	}
 
-	// One request per connection: request line, headers, body (Content-Length or chunked); answer and close.
+	// One request per connection: request line, headers, body (Content-Length); answer and close.
 	void Serve(TcpClient client)
 	{
 		try
@@ -190,31 +190,15 @@ public class GameServer
 				string[] request = (ReadLine(stream) ?? "").Split(' ');
 				if (request.Length < 2) return;
 				int length = 0;
-				bool chunked = false;
 				string header;
 				while (!string.IsNullOrEmpty(header = ReadLine(stream)))
 				{
 					string h = header.ToLowerInvariant();
 					if (h.StartsWith("content-length:")) length = int.Parse(h.Substring(15).Trim());
-					else if (h.StartsWith("transfer-encoding:") && h.Contains("chunked")) chunked = true;
-					else if (h.StartsWith("expect:") && h.Contains("100-continue")) stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
-				}
-				MemoryStream body = new MemoryStream();
-				if (chunked)
-				{
-					while ((length = Convert.ToInt32((ReadLine(stream) ?? "0").Split(';')[0].Trim(), 16)) > 0)
-					{
-						body.Write(ReadBytes(stream, length));
-						ReadLine(stream);
-					}
-				}
-				else
-				{
-					body.Write(ReadBytes(stream, length));
 				}
 				int status;
 				string type;
-				byte[] data = Handle(request[0], request[1], Encoding.UTF8.GetString(body.ToArray()), out status, out type);
+				byte[] data = Handle(request[0], request[1], Encoding.UTF8.GetString(ReadBytes(stream, length)), out status, out type);
 				string head = "HTTP/1.1 " + status + (status == 200 ? " OK" : status == 404 ? " Not Found" : " Bad Request") + "\r\nContent-Type: " + type
 					+ "\r\nContent-Length: " + data.Length + "\r\nConnection: close\r\n\r\n";
 				stream.Write(Encoding.ASCII.GetBytes(head));

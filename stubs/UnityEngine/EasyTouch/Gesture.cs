@@ -4,20 +4,16 @@ using UnityEngine;
 public class Gesture
 {
 	public int fingerIndex;
-	public Vector2 startPosition;
 	public Vector2 position;
 	public Vector2 swipeVector;
 	public EasyTouch.SwipeType swipe;
-	public float swipeLength;
 	public GameObject pickObject;
 
 	internal static Gesture At(Vector2 start, Vector2 pos, EasyTouch.SwipeType swipe)
 	{
 		Gesture g = new Gesture();
-		g.startPosition = start;
 		g.position = pos;
 		g.swipeVector = pos - start;
-		g.swipeLength = (float)System.Math.Sqrt(g.swipeVector.x * g.swipeVector.x + g.swipeVector.y * g.swipeVector.y);
 		g.swipe = swipe;
 		RaycastHit hit;
 		if (Physics.Raycast(Camera.main.ScreenPointToRay(pos), out hit)) g.pickObject = hit.collider.gameObject;
@@ -30,11 +26,9 @@ public class Gesture
 		return (float)(System.Math.Atan2(swipeVector.y, swipeVector.x) * 180.0 / System.Math.PI);
 	}
 
-	// The touch point in the world at depth z in front of the main camera (or at world z when worldZ).
-	public Vector3 GetTouchToWordlPoint(float z, bool worldZ = false)
+	// The touch point in the world at depth z in front of the main camera (the game never asks for world z).
+	public Vector3 GetTouchToWordlPoint(float z, bool worldZ)
 	{
-		Camera cam = Camera.main;
-		if (worldZ) z -= cam.transform.position.z;
-		return cam.ScreenToWorldPoint(new Vector3(position.x, position.y, z));
+		return Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, z));
 	}
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { Answer(methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return (T)Answer(methodName, args, typeof(T)); }
-        public void CallStatic(string methodName, params object[] args) { Answer(methodName, args); }
-        public T CallStatic<T>(string methodName, params object[] args) { return (T)Answer(methodName, args, typeof(T)); }
 
         public T GetStatic<T>(string fieldName)
         {

@@ -6,7 +6,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
     public static class Application
     {
@@ -14,7 +14,6 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-persistent");
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
-        public static string loadedLevelName { get { return Engine.CurrentScene; } }
         public static void LoadLevel(string name) { Engine.LoadLevel(name); }
         public static void Quit() { Engine.Log("application: quit"); }
         public static void OpenURL(string url) { Engine.Log("application: open url " + url); }
@@ -23,7 +22,7 @@ namespace UnityEngine
     // Kept as JSON in <persistentDataPath>/PlayerPrefs.json, written on every change.
     public static class PlayerPrefs
     {
-        class Store { public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>(); public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>(); public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>(); }
+        class Store { public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>(); }
         static Store store;
         static string storePath;
 
@@ -45,14 +44,6 @@ namespace UnityEngine
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { int v; return S.ints.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { S.ints[key] = value; Save(); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { float v; return S.floats.TryGetValue(key, out v) ? v : defaultValue; }
-        public static void SetFloat(string key, float value) { S.floats[key] = value; Save(); }
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { string v; return S.strings.TryGetValue(key, out v) ? v : defaultValue; }
-        public static void SetString(string key, string value) { S.strings[key] = value; Save(); }
-        public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
@@ -78,7 +69,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return 1f / 30f; } }
         public static float time { get; private set; }
-        public static float realtimeSinceStartup { get { return time; } }
         public static int frameCount { get; private set; }
         internal static void Advance() { frameCount++; time = frameCount / 30f; }
         internal static void Reset() { frameCount = 0; time = 0f; }
@@ -87,11 +77,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Engine.Log("warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Engine.Log("error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception)
         {
             var st = exception.StackTrace;
@@ -108,7 +94,6 @@ namespace UnityEngine
         internal static void Reset() { loaded.Clear(); }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance)
         {
             string name = path.Substring(path.LastIndexOf('/') + 1), key = path + "|" + systemTypeInstance.FullName;

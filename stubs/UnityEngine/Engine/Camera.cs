@@ -6,18 +6,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Nothing = 4 }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 400f;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public float depth;
-        public int cullingMask = -1;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         public static Camera main
         {
@@ -61,23 +57,17 @@ namespace UnityEngine
         public Vector3 origin { get { return o; } set { o = value; } }
         public Vector3 direction { get { return d; } set { d = value.normalized; } }
         public Vector3 GetPoint(float distance) { return o + d * distance; }
-        public override string ToString() { return "Origin: " + o + ", Dir: " + d; }
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Vector2 textureCoord { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
@@ -102,22 +92,16 @@ namespace UnityEngine
             float[] lo = { c.x - System.Math.Abs(s.x) / 2, c.y - System.Math.Abs(s.y) / 2, c.z - System.Math.Abs(s.z) / 2 };
             float[] hi = { c.x + System.Math.Abs(s.x) / 2, c.y + System.Math.Abs(s.y) / 2, c.z + System.Math.Abs(s.z) / 2 };
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            int axis = 2;
             for (int i = 0; i < 3; i++)
             {
                 if (d[i] == 0f) { if (o[i] < lo[i] || o[i] > hi[i]) return false; continue; }
                 float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
                 if (t1 > t2) { var tt = t1; t1 = t2; t2 = tt; }
-                if (t1 > tmin) { tmin = t1; axis = i; }
+                if (t1 > tmin) tmin = t1;
                 if (t2 < tmax) tmax = t2;
             }
             if (tmin > tmax || tmin < 0f || tmin > maxDistance) return false;
-            var p = ray.GetPoint(tmin);
-            var n = Vector3.zero;
-            if (axis == 0) n.x = -System.Math.Sign(d[0]); else if (axis == 1) n.y = -System.Math.Sign(d[1]); else n.z = -System.Math.Sign(d[2]);
-            float u = hi[0] > lo[0] ? (p.x - lo[0]) / (hi[0] - lo[0]) : 0f;
-            float v = axis == 1 ? (hi[2] > lo[2] ? (p.z - lo[2]) / (hi[2] - lo[2]) : 0f) : (hi[1] > lo[1] ? (p.y - lo[1]) / (hi[1] - lo[1]) : 0f);
-            hit = new RaycastHit { collider = this, point = p, normal = n, distance = tmin, textureCoord = new Vector2(u, v) };
+            hit = new RaycastHit { collider = this, distance = tmin };
             return true;
         }
     }
@@ -127,7 +111,6 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
         {
             var all = RaycastAll(ray, distance, layerMask);
@@ -135,7 +118,6 @@ namespace UnityEngine
             return all.Length > 0;
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
         public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
         {
             var hits = new List<RaycastHit>();

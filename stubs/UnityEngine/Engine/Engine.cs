@@ -18,7 +18,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>(StringComparer.OrdinalIgnoreCase);
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly HashSet<string> pendingClicks = new HashSet<string>(), clicks = new HashSet<string>();
         static string pendingLevel;
         internal static bool buildingAsset;
@@ -104,16 +104,17 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
             if ((object)obj == null || obj.destroyed) return;
-            pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            pendingDestroy.Add(obj);
         }
 
         static void DoDestroys()
         {
-            var due = pendingDestroy.Where(p => p.Value <= Time.time).ToList();
-            foreach (var p in due) { pendingDestroy.Remove(p); DestroyNow(p.Key); }
+            var due = pendingDestroy.ToList();
+            pendingDestroy.Clear();
+            foreach (var o in due) DestroyNow(o);
         }
 
         internal static void DestroyNow(Object obj)
@@ -226,12 +227,11 @@ namespace UnityEngine
                 if (c.stopped) { c.done = true; return; }
                 if (!moved) { c.stack.Pop(); continue; }
                 var y = top.Current;
-                c.waitFrame = frame; c.resumeTime = 0; c.endOfFrame = false; c.waitFor = null; c.www = null;
+                c.waitFrame = frame; c.resumeTime = 0; c.endOfFrame = false; c.waitFor = null;
                 if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
                 if (y is Coroutine child) { if (child.done) continue; c.waitFor = child; }
                 else if (y is WaitForSeconds w) c.resumeTime = Time.time + w.seconds;
                 else if (y is WaitForEndOfFrame) c.endOfFrame = true;
-                else if (y is WWW www) c.www = www;
                 return;
             }
         }
@@ -245,7 +245,6 @@ namespace UnityEngine
                 if (c.endOfFrame != endOfFrame) continue;
                 if (!endOfFrame && c.waitFrame >= frame) continue;
                 if (c.waitFor != null && !c.waitFor.done) continue;
-                if (c.www != null && !c.www.isDone) continue;
                 if (Time.time + 1e-4f < c.resumeTime) continue;
                 Step(c);
             }

@@ -24,10 +24,8 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
 
-        public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
+        public static void Destroy(Object obj) { Engine.Destroy(obj); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -35,12 +33,10 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.dontDestroyOnLoad = true;
         }
 
-        public static Object Instantiate(Object original) { return Clone(original, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Clone(original, t => { t.position = position; t.rotation = rotation; });
         }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
 
         static Object Clone(Object original, Action<Transform> place)
         {
@@ -50,7 +46,7 @@ namespace UnityEngine
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var copy = Copier.CopyTree(go, map);
             copy.name = go.name + "(Clone)";
-            if (place != null) place(copy.transform);
+            place(copy.transform);
             Engine.Refresh(copy);
             return (Object)map[original];
         }
@@ -63,7 +59,7 @@ namespace UnityEngine
         }
     }
 
-    public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
+    public enum PrimitiveType { Cube = 3, Plane = 4, Quad = 5 }
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
     public sealed class GameObject : Object
@@ -101,7 +97,6 @@ namespace UnityEngine
             _active = value;
             Engine.Refresh(this);
         }
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         internal void SetAsset(bool value)
         {
@@ -112,14 +107,10 @@ namespace UnityEngine
         public Camera camera { get { return GetComponent<Camera>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponentOf(req) == null) AddComponent(req);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
@@ -143,25 +134,10 @@ namespace UnityEngine
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            CollectChildren(this, includeInactive, list, true);
-            return list.ToArray();
-        }
-        static void CollectChildren<T>(GameObject go, bool includeInactive, List<T> list, bool self)
-        {
-            if (!self && !includeInactive && !go.activeInHierarchy) return;
-            list.AddRange(go.GetComponents<T>());
-            foreach (var t in go.transform.children) CollectChildren(t.gameObject, includeInactive, list, false);
-        }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver, false); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver, true); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, options, true); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options, false); }
         void SendMessage(string methodName, object value, SendMessageOptions options, bool withArg)
         {
             bool received = false;
@@ -188,7 +164,6 @@ namespace UnityEngine
             if (tag == "MainCamera") return Camera.main.gameObject;
             return new GameObject(tag) { tag = tag };
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {

@@ -8,16 +8,12 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -42,8 +38,6 @@ namespace UnityEngine
         public Color GetPixel(int x, int y) { return px[Index(x, y)]; }
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) px[y * w + x] = color; }
 
-        public Color[] GetPixels() { return GetPixels(0, 0, w, h); }
-        public Color[] GetPixels(int miplevel) { return GetPixels(); }
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
             Check(x, y, blockWidth, blockHeight);
@@ -52,10 +46,7 @@ namespace UnityEngine
                 for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = px[(y + j) * w + x + i];
             return r;
         }
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight, int miplevel) { return GetPixels(x, y, blockWidth, blockHeight); }
 
-        public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors); }
-        public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
             Check(x, y, blockWidth, blockHeight);
@@ -63,7 +54,6 @@ namespace UnityEngine
             for (int j = 0; j < blockHeight; j++)
                 for (int i = 0; i < blockWidth; i++) px[(y + j) * w + x + i] = colors[j * blockWidth + i];
         }
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors, int miplevel) { SetPixels(x, y, blockWidth, blockHeight, colors); }
 
         void Check(int x, int y, int bw, int bh)
         {
@@ -78,17 +68,9 @@ namespace UnityEngine
             if (colors.Length < px.Length) throw new ArgumentException("Array size must be at least width*height");
             Array.Copy(colors, px, px.Length);
         }
-        public void SetPixels32(Color32[] colors, int miplevel) { SetPixels32(colors); }
 
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        public bool Resize(int width, int height)
-        {
-            w = width; h = height; px = new Color32[w * h];
-            return true;
-        }
 
         public bool LoadImage(byte[] data)
         {
@@ -125,7 +107,6 @@ namespace UnityEngine
         }
 
         // The stand-in screen is never drawn: the rectangle read from it is opaque black.
-        public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, false); }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
             var black = new Color32(0, 0, 0, 255);
@@ -164,7 +145,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         Material shared;
         [NonSerialized] bool instanced;
 

@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit's tk2dBaseSprite (not 2D Toolkit): only its Anchor enum (where a sprite's origin sits).
 public class tk2dBaseSprite
 {
-	public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
+	public enum Anchor { MiddleCenter }
 }

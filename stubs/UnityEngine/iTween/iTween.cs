@@ -16,14 +16,13 @@ public class iTween : MonoBehaviour
 		Begin(target, amount, time, true);
 	}
 
-	// Multiplies localScale by the hashtable's x, y, z over "time" seconds (or at "speed" scale units a second).
+	// Multiplies localScale by the hashtable's x, y, z at "speed" scale units a second.
 	public static void ScaleBy(GameObject target, Hashtable args)
 	{
 		Vector3 s = target.transform.localScale;
 		Vector3 to = new Vector3(s.x * Arg(args, "x", 1f), s.y * Arg(args, "y", 1f), s.z * Arg(args, "z", 1f));
 		Vector3 d = to - s;
-		float time = args.Contains("time") ? Arg(args, "time", 1f)
-			: args.Contains("speed") ? (float)System.Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z) / Arg(args, "speed", 1f) : 1f;
+		float time = (float)System.Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z) / Arg(args, "speed", 1f);
 		Begin(target, d, time, false);
 	}
 
