@@ -223,7 +223,7 @@ public static class Scenes
 
 		CApplication ca = app.AddComponent<CApplication>();
 		ca.picture = picture;
-		ca.textures = new[] { LineArt(0), LineArt(1), LineArt(2) };
+		ca.textures = new[] { LineArt(0), LineArt(1), LineArt(2), LineArt(3) };
 		ca.colors = new[] { Color.red, new Color(1f, 0.5f, 0f), Color.yellow, Color.green, new Color(0f, 0.8f, 1f), Color.blue, new Color(0.6f, 0f, 0.8f), Color.black };
 		ca.sizes = new[] { 8, 14, 22, 36 };
 		ca.draw_normal = Solid(Color.gray);
@@ -325,6 +325,7 @@ public static class Scenes
 				bool line;
 				if (kind == 0) line = Math.Abs(d - 110) < 3 || Math.Abs(d - 60) < 3;
 				else if (kind == 1) line = Math.Abs(x % 124 - 6) < 3 || Math.Abs(y % 124 - 6) < 3;
+				else if (kind == 3) line = Math.Abs(Math.Max(Math.Abs(x - 128), Math.Abs(y - 128)) - 100) < 3 || Math.Abs(d - 40) < 3;
 				else line = x < 6 || y < 6 || x > n - 7 || y > n - 7 || Math.Abs(x - y) < 3 || Math.Abs(x + y - (n - 1)) < 3;
 				tex.SetPixel(x, y, line ? Color.black : Color.white);
 			}

@@ -316,7 +316,13 @@ public class DesignerTests
 	[Fact]
 	public void AStencilItemOrEditOnAPlacedStencilGoesToTheStencilRoomWithTheItem()
 	{
-		using (Game game = Enter(handOver: () => AppManager.Instance.makedPatternItem = Item("dress/stencil/dress_0_top_1_0_99_40_110_stenciltop.png")))
+		using (Game game = Enter(handOver: () =>
+		{
+			DItem made = AppManager.Instance.makedPatternItem = Item("dress/stencil/dress_0_top_1_0_99_40_110_stenciltop.png");
+			made.saved_stencil_path = made.itemPath + made.itemName;
+			made.saved_stencil_pattern_path = Globals.itemPath + "wedding/pattern/pattern_01.png";
+			made.saved_stencil_pattern_scale = Vector3.one;
+		}))
 		{
 			// a tap on the placed stencil (the tk2d camera shows world units as pixels around the screen's centre) selects it
 			Vector3 p = Room.workRoomCamera.WorldToScreenPoint(Room.topWorkItem.transform.position);

@@ -67,11 +67,14 @@ public sealed class Game : IDisposable
 
 	public GameObject Find(string path) { return Program.FindPath(path); }
 
+	// Ends the game; an exception thrown in the game's code (logged by the engine) fails the test.
 	public void Dispose()
 	{
+		string thrown = Log.FirstOrDefault(l => l.StartsWith("error: ") && l.Contains("Exception"));
 		Engine.Reset();
 		Engine.Output = Console.WriteLine;
 		if (Server != null) Server.Stop();
 		try { Directory.Delete(Data, true); } catch (IOException) { }
+		Assert.True(thrown == null, thrown);
 	}
 }

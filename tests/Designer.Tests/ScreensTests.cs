@@ -405,6 +405,7 @@ public class ScreensTests
 			Assert.False(At(album.gameObject, "PanelListTop/BtnDelete").GetComponent<UIImageButton>().isEnabled);
 
 			AppManager.Instance.prevSceneMode = Globals.SceneMode.Designer;   // opened from the Designer: back there
+			game.Install();
 			game.Run("click PanelListTop/BtnPrev");
 			Assert.Equal("Designer", Engine.CurrentScene, true);
 			Assert.Equal(Globals.SceneMode.MyAlbum, AppManager.Instance.prevSceneMode);
