@@ -24,6 +24,7 @@ public static class Prefabs
 		Script<TabMenuScrollItem>("TabMenuScrollItem");
 		Script<StencilScrollItem>("StencilScrollItem");
 		Engine.RegisterPrefab("Popup", Popup);
+		Engine.RegisterPrefab("title", () => new AudioClip { name = "title" });   // Resources/sound/BGM/title, the Intro's music
 		Engine.RegisterPrefab("Loading", WithCamera("Loading"));
 		Engine.RegisterPrefab("Progressing", WithCamera("Progressing"));
 		foreach (string name in new[] { "PackageScrollItem", "ShopMainScrollItem", "MyBookScrollItem", "MyAlbumScrollItem" })

@@ -264,9 +264,10 @@ public class AppManager : MonoBehaviour
 	//-- 폰이 스텐실로 잘라 만든 패턴 옷 파일 (UnitySendMessage("AppManager", "SetMakedPattern", path)): 고른 스텐실 아이템에 담아 디자인 화면으로
 	public void SetMakedPattern(string path)
 	{
+		DItem file = DItem.CreateItem(path);
 		makedPatternItem = DItem.CreateItem(stencilSelectedItem);
-		makedPatternItem.itemPath = path.Substring(0, path.LastIndexOf('/') + 1);
-		makedPatternItem.itemName = path.Substring(path.LastIndexOf('/') + 1);
+		makedPatternItem.itemPath = file.itemPath;
+		makedPatternItem.itemName = file.itemName;
 		HideProgressing();
 		Application.LoadLevel("Designer");
 	}

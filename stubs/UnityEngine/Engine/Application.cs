@@ -104,7 +104,6 @@ namespace UnityEngine
             {
                 obj = Engine.BuildPrefab(name);
                 if (obj == null && type == typeof(GameObject)) obj = Template(name);
-                else if (obj == null && path.StartsWith("sound/")) obj = new AudioClip { name = name };   // the project's Resources/sound holds clips
             }
             else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) obj = Template(name).AddComponent(type);
             else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract)

@@ -15,7 +15,7 @@ namespace UnityEngine
         public static string CurrentScene { get; private set; }
 
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
-        static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>(StringComparer.OrdinalIgnoreCase);
+        static readonly Dictionary<string, Func<Object>> prefabs = new Dictionary<string, Func<Object>>(StringComparer.OrdinalIgnoreCase);
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Object> pendingDestroy = new List<Object>();
@@ -25,7 +25,7 @@ namespace UnityEngine
         internal static int frame;
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
-        public static void RegisterPrefab(string name, Func<GameObject> build) { prefabs[name] = build; }
+        public static void RegisterPrefab(string name, Func<Object> build) { prefabs[name] = build; }
         public static void Click(string guiText) { pendingClicks.Add(guiText); }
         public static List<GameObject> Roots() { return roots.Where(r => r != null).ToList(); }
 
@@ -37,10 +37,10 @@ namespace UnityEngine
             Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.Reset(); Random.Reset();
         }
 
-        // Builds a registered prefab as an asset (outside the scene, no lifecycle calls); null when not registered.
-        internal static GameObject BuildPrefab(string name)
+        // Builds a registered prefab or other asset (outside the scene, no lifecycle calls); null when not registered.
+        internal static Object BuildPrefab(string name)
         {
-            Func<GameObject> build;
+            Func<Object> build;
             if (!prefabs.TryGetValue(name, out build)) return null;
             bool was = buildingAsset; buildingAsset = true;
             try { return build(); } finally { buildingAsset = was; }
