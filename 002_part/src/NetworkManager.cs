@@ -29,7 +29,7 @@ public class NetworkManager
 		else								result = "-1";
 		www.Dispose();
 
-		if (target != null) target.SendMessage(callback, result);
+		if (target != null) target.SendMessage(callback, result, SendMessageOptions.DontRequireReceiver);
 	}
 
 	//-- "500 Internal Server Error" 처럼 상태 번호로 시작하면 서버가 답한 오류

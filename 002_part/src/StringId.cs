@@ -37,4 +37,9 @@ public enum StringId
 	Str_ProfileInputIntro,
 	Str_SaveSuccess,
 	Str_SaveFail,
+	Str_ChargeRuby,
+	Str_ChargeRubyMent,
+	Str_Ok,
+	Str_Cancel,
+	Str_FreeRuby,
 }

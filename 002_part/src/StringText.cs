@@ -42,6 +42,11 @@ public class StringText
 		{ StringId.Str_ProfileInputIntro,	new string[] { "소개를 입력해 주세요.", "Enter a few words about you." } },
 		{ StringId.Str_SaveSuccess,			new string[] { "저장했어요.", "Saved." } },
 		{ StringId.Str_SaveFail,			new string[] { "저장하지 못했어요.", "Could not save." } },
+		{ StringId.Str_ChargeRuby,			new string[] { "루비 충전", "Charge ruby" } },
+		{ StringId.Str_ChargeRubyMent,		new string[] { "루비를 충전할까요?", "Charge ruby now?" } },
+		{ StringId.Str_Ok,					new string[] { "확인", "OK" } },
+		{ StringId.Str_Cancel,				new string[] { "취소", "Cancel" } },
+		{ StringId.Str_FreeRuby,			new string[] { "무료 루비 받기", "Get free ruby" } },
 	};
 
 	public static string Get(StringId id)

@@ -1,6 +1,7 @@
 // Stand-in for the maker's game server (not the real one): keeps users, packages, shop items, banners
 // and favourites in memory and answers the game's commands (POST /CMDnnn?user_code=N) on 127.0.0.1,
-// and serves blank PNGs for the image URLs its answers name (GET /img/<name>.png).
+// and serves blank PNGs for the image URLs its answers name (GET /img/<name>.png) and the package and shop item
+// zips (GET /pkg/<code>.zip), made from the app's placeholder package data (apk/assets/wedding_package_base.zip).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +19,7 @@ public class GameServer
 	{
 		public int Code;
 		public string Account, Nick, Comment = "", Face = "";
-		public int Ruby, Gift;
+		public int Ruby, Gift, AdReward;
 		public DateTime LastDay;
 		public HashSet<string> Bought = new HashSet<string>();
 		public List<int> Favourites = new List<int>();
@@ -33,6 +34,7 @@ public class GameServer
 	const int WELCOME_GIFT = 1000, ATTEND_REWARD = 10, MY_PATTERN_PRICE = 5;
 
 	readonly TcpListener listener;
+	readonly string lang;
 	readonly object gate = new object();
 	readonly List<User> users = new List<User>();
 	readonly List<Goods> packages = new List<Goods>();
@@ -40,6 +42,8 @@ public class GameServer
 	readonly string[] banners = { "dress_princess_1", "accessory_school_1" };
 	readonly Dictionary<string, Func<User, JsonElement, object>> commands;
 	readonly Dictionary<string, byte[]> images = new Dictionary<string, byte[]>();
+	// a shop item's kind -> the folder of its package where the Designer lists it
+	readonly Dictionary<string, string> itemFolders = new Dictionary<string, string> { { "dress", "dress/dress/" }, { "hair", "hair/hairstyle/" }, { "accessory", "accessory/bagshoes/" }, { "deco", "deco/sticker/" } };
 
 	public string DefaultPackage { get; private set; }
 	public string BaseUrl { get { return "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port; } }
@@ -48,6 +52,7 @@ public class GameServer
 	public GameServer(int port, string lang = "kor")
 	{
 		listener = new TcpListener(IPAddress.Loopback, port);
+		this.lang = lang;
 		DefaultPackage = lang == "kor" ? "wedding" : "wedding_" + lang;
 		packages.Add(new Goods { Code = DefaultPackage, Name = "Wedding", Type = "1", Status = 3, ZipSize = 41230 });
 		packages.Add(new Goods { Code = "princess", Name = "Princess", Type = "2", Ruby = 300, Price = 3300, ZipSize = 52811 });
@@ -77,8 +82,8 @@ public class GameServer
 			{ "CMD007", (u, b) => banners.Select((code, i) => new { item_code = code, banner_url = Img("banner_" + (i + 1)) }).ToList() },
 			{ "CMD012", (u, b) => u == null ? null : new { result = int.TryParse(Field(b, "user_code"), out int code) && u.Favourites.Remove(code) ? 1 : 0 } },
 			{ "CMD013", (u, b) => u == null ? null : u.Favourites.Select(code => users[code - 1]).Select(f => new { user_code = f.Code, face_url = f.Face == "" ? "" : Img(f.Face), nick_name = f.Nick, comment = f.Comment, friendly = Friendly(f) }).ToList() },
-			{ "CMD014", (u, b) => new { result = u == null ? 0 : 1, reward = 0, total_ruby = u == null ? 0 : u.Ruby } },
-			{ "CMD102", BuyPackage },
+			{ "CMD014", AdReward },
+			{ "CMD102", Buy },
 			{ "CMD105", (u, b) => u == null ? null : new { result = Pay(u, MY_PATTERN_PRICE) ? 1 : 0, ruby = u.Ruby } },
 		};
 	}
@@ -136,13 +141,30 @@ public class GameServer
 			gift, attend_reward = attend, is_update = false, package_url = BaseUrl + "/pkg/" + DefaultPackage + ".zip" };
 	}
 
-	object BuyPackage(User u, JsonElement body)
+	// A package or a shop item, paid from the user's ruby unless free or already bought.
+	object Buy(User u, JsonElement body)
 	{
-		Goods p = packages.Find(x => x.Code == Field(body, "code"));
-		if (u == null || p == null || p.Type == "3") return null;
+		Goods p = packages.Find(x => x.Code == Field(body, "code")) ?? items.Find(x => x.Code == Field(body, "code"));
+		if (u == null || p == null || (p.Type == "3" && packages.Contains(p))) return null;
 		bool ok = u.Bought.Contains(p.Code) || p.Status == 3 || Pay(u, p.Ruby);
 		if (ok) u.Bought.Add(p.Code);
 		return new { result = ok ? 1 : 0, ruby = u.Ruby };
+	}
+
+	// The ruby the ad network reported for the user's offer-wall ads (no ad network here: only a test sets it).
+	public void RewardAd(int userCode, int ruby)
+	{
+		lock (gate) users[userCode - 1].AdReward += ruby;
+	}
+
+	// The pending ad reward, answered once and added to the user's ruby.
+	object AdReward(User u, JsonElement body)
+	{
+		if (u == null) return new { result = 0, reward = 0, total_ruby = 0 };
+		int reward = u.AdReward;
+		u.AdReward = 0;
+		u.Ruby += reward;
+		return new { result = 1, reward, total_ruby = u.Ruby };
 	}
 
 	// The account as the phone sends it: SHA-256 of the e-mail, lower-case hex.
@@ -232,7 +254,17 @@ public class GameServer
 				return images[name];
 			}
 		}
-		if (method == "POST" && commands.TryGetValue(path.TrimStart('/'), out command))
+		if (method == "GET" && path.StartsWith("/pkg/") && path.EndsWith(".zip"))
+		{
+			byte[] zip = PackageZip(path.Substring(5, path.Length - 9));
+			if (zip != null)
+			{
+				type = "application/zip";
+				return zip;
+			}
+			status = 404;
+		}
+		else if (method == "POST" && commands.TryGetValue(path.TrimStart('/'), out command))
 		{
 			object answer;
 			try
@@ -277,6 +309,49 @@ public class GameServer
 		byte[] data = new byte[length];
 		stream.ReadExactly(data, 0, length);
 		return data;
+	}
+
+	// A package's zip: the app's package data (the base zip and the server language's zip, with its tips) under items/<code>/.
+	// A shop item <kind>_<package>_<n>: one picture of the base data for that kind under items/<package code>/<folder>/, its
+	// name field the item's code. Else null.
+	byte[] PackageZip(string code)
+	{
+		string[] parts = code.Split('_');
+		Goods package = packages.Find(p => p.Code == code);
+		Goods item = items.Find(x => x.Code == code);
+		if (package == null && item != null) package = packages.Find(p => p.Code.Split('_')[0] == parts[1]);
+		if (package == null || (item != null && !itemFolders.ContainsKey(parts[0]))) return null;
+		string folder = item == null ? "" : itemFolders[parts[0]];
+		MemoryStream result = new MemoryStream();
+		using (ZipArchive zip = new ZipArchive(result, ZipArchiveMode.Create, true))
+		{
+			foreach (string source in item == null ? new[] { "base", lang } : new[] { "base" })
+			{
+				using (ZipArchive from = ZipFile.OpenRead(AssetZip(source)))
+				{
+					foreach (ZipArchiveEntry entry in from.Entries)
+					{
+						string name = entry.FullName.Substring(entry.FullName.IndexOf('/', "items/".Length) + 1);	// after items/<folder>/
+						if (item != null && (!name.StartsWith(folder) || name.IndexOf('/', folder.Length) >= 0)) continue;
+						if (item != null) name = folder + name.Substring(folder.Length, name.LastIndexOf('_') + 1 - folder.Length) + code.Replace("_", "") + ".png";
+						using (Stream a = entry.Open(), b = zip.CreateEntry("items/" + package.Code + "/" + name).Open()) a.CopyTo(b);
+						if (item != null) break;
+					}
+				}
+			}
+		}
+		return result.ToArray();
+	}
+
+	// apk/assets/wedding_package_<name>.zip, searched upwards from the program's folder.
+	static string AssetZip(string name)
+	{
+		string file = Path.Combine("apk", "assets", "wedding_package_" + name + ".zip");
+		for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+		{
+			if (File.Exists(Path.Combine(d.FullName, file))) return Path.Combine(d.FullName, file);
+		}
+		throw new FileNotFoundException(file);
 	}
 
 	// A plain-colour PNG whose size follows the name's kind (thumb_, icon_, sshot_, banner_, face_).

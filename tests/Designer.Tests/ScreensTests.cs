@@ -443,4 +443,135 @@ public class ScreensTests
 			Assert.False(setting.parentView.activeSelf);
 		}
 	}
+
+	// ---- buying, charging and settings ----
+
+	static GameObject IntroMenu() { return GameObject.Find("IntroMenu"); }
+
+	[Fact]
+	public void APackageBoughtInItsDetailIsInstalledAndUsableAndAnUpdateOnlyDownloads()
+	{
+		using (var game = Intro())
+		{
+			var apps = AppManager.Instance;
+			int ruby = apps.userInfo.ruby;
+			game.Run("click Grid/1/BtnBuy");
+			GameObject detail = game.Find("ShopMenuDetail");
+			Assert.Equal(new[] { "Princess", "300" }, new[] { Text(detail, "LblName"), Text(detail, "LblRuby") });
+			Assert.True(game.Until(() => Tex(detail, "TexPreview") != null));
+			game.Run("click ShopMenuDetail/BtnBuy");
+			Assert.True(game.Until(() => detail == null && IntroMenu().activeSelf));
+			Assert.True(File.Exists(Globals.itemPath + "princess/avatar/body_0.png") && Directory.GetFiles(Globals.itemPath + "princess/tip").Length == 3);
+			Assert.Equal(ruby - 300, apps.userInfo.ruby);
+			Assert.Equal(StringText.Get(StringId.Str_CanUse), Text(IntroMenu(), "Grid/1/BtnBuy/Label"));
+			game.Run("click Grid/1/BtnBuy");
+			Assert.True(game.Until(() => game.Find("TexCharacter1") != null));
+			Assert.Equal("princess", apps.packageSelected);
+
+			game.Run("click BtnToHome");
+			apps.packageItems[1].isUpdate = true;
+			File.Delete(Globals.itemPath + "princess/avatar/body_0.png");
+			game.Run("click Grid/1/BtnBuy");
+			game.Run("click PanelPopup/BtnOk");
+			Assert.Equal(StringText.Get(StringId.Str_FreeDownload), Text(game.Find("ShopMenuDetail"), "LblRuby"));
+			game.Run("click ShopMenuDetail/BtnBuy");
+			Assert.True(game.Until(() => game.Find("ShopMenuDetail") == null));
+			Assert.True(File.Exists(Globals.itemPath + "princess/avatar/body_0.png") && !apps.packageItems[1].isUpdate);
+			Assert.Equal(ruby - 300, apps.userInfo.ruby);
+			Assert.False(game.Logged("CMD102CallBack"));
+		}
+	}
+
+	[Fact]
+	public void NotEnoughRubyOffersChargeWhosePacksAskThePhoneAndPayNothing()
+	{
+		using (var game = Intro())
+		{
+			var apps = AppManager.Instance;
+			int ruby = apps.userInfo.ruby;
+			game.Run("click Grid/2/BtnBuy");
+			GameObject detail = game.Find("ShopMenuDetail");
+			Assert.Equal(new[] { "1,500", "20%" }, new[] { Text(detail, "LblRuby"), Text(detail, "LblSale") });
+			game.Run("click ShopMenuDetail/BtnBuy");
+			Assert.True(game.Until(() => PopupMsg(game) == MsgId.Msg_RubyLacked));
+			game.Run("click PanelPopup/BtnOk");
+			Assert.Same(detail, game.Find("ChargeRuby").GetComponent<ChargeRuby>().parentView);
+			game.Run("click BtnRuby500");
+			Assert.True(game.Logged("device: Payment 500 " + StringText.Get(StringId.Str_ChargeRuby)));
+			game.Run("click BtnFreeRuby");
+			Assert.True(game.Logged("device: showTnkAdOffWall " + apps.userInfo.userCode + " " + StringText.Get(StringId.Str_FreeRuby)));
+			game.Run("key escape");
+			Assert.True(game.Find("ChargeRuby") == null && detail.activeSelf);
+			game.Run("key escape");
+			Assert.True(detail == null && IntroMenu().activeSelf);
+			Assert.Equal("1,500", Text(IntroMenu(), "Grid/2/BtnBuy/Label"));
+			Assert.Equal(ruby, apps.userInfo.ruby);
+			Assert.False(Directory.Exists(Globals.itemPath + "school"));
+		}
+	}
+
+	[Fact]
+	public void AShopItemBoughtIsListedInTheDesignersTab()
+	{
+		using (var game = Intro())
+		{
+			AppManager.Instance.GetPackageItemToCode("wedding").isBuy = 1;
+			GameObject shop = OpenShop(game);
+			game.Run("click Grid/0/BtnItem");   // Lace Veil Dress, 30
+			game.Run("click ShopMenuDetail/BtnBuy");
+			Assert.True(game.Until(() => game.Find("ShopMenuDetail") == null && shop.activeSelf && !AppManager.Instance.IsLoading()));
+			Assert.True(game.Until(() => Items(shop).Length == 4 && Text(Items(shop)[3], "ItemName") == "Lace Veil Dress"));
+			Assert.Equal(StringText.Get(StringId.Str_BuyEnd), Text(Items(shop)[3], "LblRuby"));
+			game.Run("key escape");
+			game.Run("click Grid/0");
+			Assert.True(game.Until(() => game.Find("TexCharacter1") != null));
+			game.Run("click TexCharacter1");
+			Assert.True(game.Until(() => game.Find("BotMenu1_Dress") != null));
+			game.Run("click BotMenu1_Dress");
+			game.Run("click DressTab2_Dress");
+			Transform grid = game.Find("PanelItemScroll/Grid").transform;
+			Assert.Contains("dress_99_suit_0_0_99_25_100_dresswedding1.png", Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).GetComponent<TabMenuScrollItem>().designItem.itemName));
+		}
+	}
+
+	[Fact]
+	public void SettingSavesSoundOffOpensTheTutorialComesBackAndReturnsToTheIntro()
+	{
+		using (var game = Intro())
+		{
+			game.Run("click BtnSetting");
+			Assert.True(game.Find("ChbSound").GetComponent<UICheckbox>().isChecked);
+			game.Run("click ChbSound");
+			Assert.True(PlayerPrefs.GetInt("sound", 1) == 0 && AppManager.Instance.isSound == 0);
+			game.Run("click BtnTutorial");
+			Assert.Equal("Tutorial", Engine.CurrentScene, true);
+			game.Run("click PanelTopBar/BtnPrev");
+			Assert.False(game.Find("MySetting/ChbSound").GetComponent<UICheckbox>().isChecked);
+			game.Run("click MySetting/BtnPrev");
+			Assert.True(game.Find("MySetting") == null && IntroMenu().activeSelf && game.Find("Grid/0") != null);
+			Assert.Null(SoundManager.GetCurrentSong());
+			game.Run("click BtnSetting");
+			game.Run("click ChbSound");
+			game.Run("key escape");
+			Assert.Equal("title", SoundManager.GetCurrentSong().name);
+		}
+	}
+
+	[Fact]
+	public void AnAdRewardIsAddedOnceAndShownWhenTheIntroComesBack()
+	{
+		using (var game = Intro())
+		{
+			var user = AppManager.Instance.userInfo;
+			int ruby = user.ruby;
+			game.Server.RewardAd(user.userCode, 50);
+			game.Run("click BtnRuby");
+			game.Run("key escape");
+			Assert.True(game.Logged("device: showTnkAdRewardMessage 50 " + StringText.Get(StringId.Str_TNKReward)));
+			Assert.Equal(ruby + 50, user.ruby);
+			game.Run("click BtnRuby");
+			game.Run("key escape");
+			Assert.Equal(1, game.Log.Count(l => l.StartsWith("device: showTnkAdRewardMessage")));
+		}
+	}
 }
