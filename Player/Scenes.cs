@@ -17,6 +17,8 @@ public static class Scenes
 		Scene("Stencil", Stencil);
 		Scene("MyAlbum", MyAlbum);
 		Scene("Tutorial", Tutorial);
+		Scene("TextFont", TextFont);
+		Scene("Shared", Shared);
 		Scene("ColouringDemo", ColouringDemo);
 		Scene("ImageProcessDemo", ImageProcessDemo);
 		Prefabs.Register();
@@ -101,6 +103,10 @@ public static class Scenes
 		GameObject room = Root("WorkRoom");
 		At(room, "Point1").transform.localPosition = new Vector3(-240f, 315f, 0f);   // corners of the 480x630 design area
 		At(room, "Point2").transform.localPosition = new Vector3(240f, -315f, 0f);
+		GameObject ctrl = At(room, "ItemController");   // the selected item's handle, in front of the items (z -4, as WorkRoom.ApplyScale reads it)
+		ctrl.transform.localPosition = new Vector3(0f, 0f, -4f);
+		ctrl.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 1f);
+		ctrl.AddComponent<ItemController>();
 		GameObject menu = UiRoot("WorkRoomMenu");
 		string[][] tabs =
 		{
@@ -110,9 +116,16 @@ public static class Scenes
 			new[] { "BackgroundTabMenu", "BackgroundTab1_Bg", "BackgroundTab2_Line", "BackgroundTab3_Load" },
 			new[] { "DecoTabMenu", "DecoTab1_Sticker", "DecoTab2_Frame", "DecoTab3_SpeechBubble", "DecoTab4_Text" },
 		};
+		// each tab menu and the bottom menu are radio groups; the bottom menu's can be empty (a second click closes the menu)
 		foreach (string[] t in tabs)
 			for (int i = 1; i < t.Length; i++)
-				At(menu, "AnchorBottom/TabMenuRoot/" + t[0] + "/" + t[i], Convert.ToString(i - 1));
+				At(menu, "AnchorBottom/TabMenuRoot/" + t[0] + "/" + t[i], Convert.ToString(i - 1)).AddComponent<UICheckbox>().radioButtonRoot = At(menu, "AnchorBottom/TabMenuRoot/" + t[0]).transform;
+		foreach (string b in new[] { "BotMenu1_Dress", "BotMenu2_Hair", "BotMenu3_Accessory", "BotMenu4_Background", "BotMenu5_Deco", "BotMenu6_Face" })
+		{
+			UICheckbox box = At(menu, "PanelBottomMenu/BottomMenu/" + b).AddComponent<UICheckbox>();
+			box.radioButtonRoot = box.transform.parent;
+			box.optionCanBeNone = true;
+		}
 
 		// the item's scale and rotate buttons: wired in the inspector to WorkRoomMenu
 		foreach (string f in new[] { "ScaleDown", "ScaleUp", "RotateLeft", "RotateRight" })
@@ -197,6 +210,16 @@ public static class Scenes
 	{
 		Root("TutoSwiper").AddComponent<TutoSwiper>();
 		Root("Tutorial").AddComponent<Tutorial>();
+	}
+
+	static void TextFont()
+	{
+		UiRoot("TextFontMenu").AddComponent<TextFontMenu>().font = new UIFont();
+	}
+
+	static void Shared()
+	{
+		UiRoot("SharedMenu").AddComponent<SharedMenu>();
 	}
 
 	// ---- the bundled kits' demo scenes ----

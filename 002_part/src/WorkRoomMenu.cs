@@ -1066,8 +1066,6 @@ public class WorkRoomMenu : MonoBehaviour
                 case BottomMenu.Deco:
                     this.decoTabMenuRoot.SetActive(true);
 
-                    this.decoTab4_Text.SetActive(false);
-
                     if (this.workRoom.curSelectedWorkItem != null)
                     {
                         if (this.workRoom.curSelectedWorkItem.GetComponent<WorkRoomItem>().designItem.itemType == "text")

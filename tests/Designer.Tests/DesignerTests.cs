@@ -376,7 +376,7 @@ public class DesignerTests
 	}
 
 	[Fact]
-	public void SaveWritesTheDesignAreaAs480x630PngThenAsksForShared()
+	public void SaveWritesTheDesignAreaAs480x630PngThenSharedSharesItAndBackKeepsTheItems()
 	{
 		using (Game game = Enter())
 		{
@@ -394,6 +394,77 @@ public class DesignerTests
 			png.LoadImage(File.ReadAllBytes(file));
 			Assert.Equal(new[] { 480, 630 }, new[] { png.width, png.height });
 			Assert.Contains(AppManager.Instance.savedDesignItem, d => d.itemType == "top");
+
+			Assert.Equal("Shared", Engine.CurrentScene, true);
+			Assert.Equal(630, game.Find("TexPicture").renderer.material.mainTexture.height);
+			game.Run("click BtnShare");
+			Assert.True(game.Logged("device: doShare " + file));
+			game.Run("click BtnPrev");
+			Assert.True(game.Until(() => Room.topWorkItem != null && !Room.loadingSavedItem));
+			Assert.Null(Room.curSelectedWorkItem);
+		}
+	}
+
+	[Fact]
+	public void TextFontOKAddsTheTextAsAnItemNothingForAnEmptyTextBackAddsNone()
+	{
+		using (Game game = Enter())
+		{
+			Pick(game, "BotMenu1_Dress", "DressTab2_Dress", "0");
+			game.Run("click BotMenu5_Deco");
+			game.Run("click DecoTab4_Text");
+			game.Run("click BtnOk");
+			Assert.Equal("TextFont", Engine.CurrentScene, true);
+			game.Run("key escape");
+			Assert.True(game.Until(() => Room.topWorkItem != null && !Room.loadingSavedItem));
+			Assert.DoesNotContain(Room.workRoomItemList, i => Di(i).itemType == "text");
+
+			game.Run("click BotMenu5_Deco");
+			game.Run("click DecoTab4_Text");
+			game.Run("call InputText OnInput Hello");
+			game.Run("click BtnOk");
+			Assert.True(game.Until(() => Room.topWorkItem != null && !Room.loadingSavedItem));
+			GameObject text = Room.workRoomItemList.Single(i => Di(i).itemType == "text");
+			Assert.Equal("Hello", text.transform.Find("Texture").GetComponent<UILabel>().text);
+			Assert.Equal("1", Di(text).can_transform);
+		}
+	}
+
+	[Fact]
+	public void DraggingTheHandleScalesAndRotatesTheItemDraggingTheItemMovesItInTheArea()
+	{
+		using (Game game = Enter())
+		{
+			Pick(game, "BotMenu5_Deco", null, "0");   // an 80x80 sticker at the screen's centre, its handle at the corner (280, 360)
+			GameObject sticker = Room.curSelectedWorkItem, handle = Room.itemController;
+			game.Run("drag 280 360 320 400");       // the corner to (80, 0) from the centre: 1.41 times as far, 45 degrees up
+			Assert.Equal(1.41f, sticker.transform.localScale.x, 2);
+			Assert.Equal(45f, sticker.transform.localRotation.eulerAngles.z, 1);
+
+			Vector3 offset = handle.transform.position - sticker.transform.position;
+			game.Run("drag 240 400 240 500");
+			Assert.Equal(100f, sticker.transform.position.y, 3);
+			game.Run("drag 240 500 100 790");       // held at the design area's top (Point1 y 315)
+			Assert.Equal(-140f, sticker.transform.position.x, 3);
+			Assert.Equal(315f, sticker.transform.position.y, 3);
+			Assert.Equal(offset.x, handle.transform.position.x - sticker.transform.position.x, 3);
+			Assert.Equal(offset.y, handle.transform.position.y - sticker.transform.position.y, 3);
+		}
+	}
+
+	[Fact]
+	public void BottomMenuButtonsAreARadioGroupDressHairDressShowsTheDressTabs()
+	{
+		using (Game game = Enter())
+		{
+			game.Run("click BotMenu1_Dress");
+			game.Run("click BotMenu2_Hair");
+			Assert.False(game.Find("BotMenu1_Dress").GetComponent<UICheckbox>().isChecked);
+			game.Run("click BotMenu1_Dress");
+			Assert.NotNull(game.Find("DressTabMenu"));
+			Assert.Null(game.Find("HairTabMenu"));
+			game.Run("click BotMenu1_Dress");
+			Assert.Null(game.Find("DressTabMenu"));
 		}
 	}
 
