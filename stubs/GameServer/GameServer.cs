@@ -1,7 +1,7 @@
 // Stand-in for the maker's game server (not the real one): keeps users, packages, shop items, banners
 // and favourites in memory and answers the game's commands (POST /CMDnnn?user_code=N) on 127.0.0.1,
 // and serves blank PNGs for the image URLs its answers name (GET /img/<name>.png) and the package and shop item
-// zips (GET /pkg/<code>.zip), made from the app's placeholder package data (apk/assets/wedding_package_base.zip).
+// zips (GET /pkg/<code>.zip), made from the app's placeholder package data (apk/assets).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -145,7 +145,7 @@ public class GameServer
 	object Buy(User u, JsonElement body)
 	{
 		Goods p = packages.Find(x => x.Code == Field(body, "code")) ?? items.Find(x => x.Code == Field(body, "code"));
-		if (u == null || p == null || (p.Type == "3" && packages.Contains(p))) return null;
+		if (u == null || p == null || p.Type == "3") return null;
 		bool ok = u.Bought.Contains(p.Code) || p.Status == 3 || Pay(u, p.Ruby);
 		if (ok) u.Bought.Add(p.Code);
 		return new { result = ok ? 1 : 0, ruby = u.Ruby };
@@ -320,7 +320,7 @@ public class GameServer
 		Goods package = packages.Find(p => p.Code == code);
 		Goods item = items.Find(x => x.Code == code);
 		if (package == null && item != null) package = packages.Find(p => p.Code.Split('_')[0] == parts[1]);
-		if (package == null || (item != null && !itemFolders.ContainsKey(parts[0]))) return null;
+		if (package == null) return null;
 		string folder = item == null ? "" : itemFolders[parts[0]];
 		MemoryStream result = new MemoryStream();
 		using (ZipArchive zip = new ZipArchive(result, ZipArchiveMode.Create, true))
