@@ -32,6 +32,7 @@ public class ShopMenuDetail : MonoBehaviour {
 	private string zipUrl;
 	private int zipCompSize;
 	private bool isPay;
+	private bool isBought;
 
 	void Awake() {
 		UIRoot uiroot = gameObject.GetComponent<UIRoot>();
@@ -57,11 +58,13 @@ public class ShopMenuDetail : MonoBehaviour {
 			code = item.code; itemName = item.name; previewUrl = item.previewUrl; zipUrl = item.zipUrl; zipCompSize = item.zipCompSize;
 			ruby = item.rubyPrice; sale = item.sale;
 			isPay = item.isBuy == 0 && item.isState != 3 && !item.isUpdate;
+			isBought = item.isBuy == 1 || item.isUpdate;
 		} else {
 			ShopItem item = AppManager.Instance.buyingShopItem;
 			code = item.code; itemName = item.name; previewUrl = item.previewUrl; zipUrl = item.zipUrl; zipCompSize = item.zipCompSize;
 			ruby = item.rubyPrice; sale = item.sale;
 			isPay = item.isBuy == 0 && item.isState != 3;
+			isBought = item.isBuy == 1;
 		}
 
 		Utility.FindGameObject (panelDetail, "LblName").GetComponent<UILabel>().text = itemName;
@@ -103,8 +106,8 @@ public class ShopMenuDetail : MonoBehaviour {
 	}
 
 	void BuyBtnClicked() {
-		//-- 무료, 이미 산 것, 업데이트는 내려받기만 한다
-		if (!isPay) {
+		//-- 이미 산 것, 업데이트는 내려받기만 한다 (무료도 서버에서 산다)
+		if (isBought) {
 			StartCoroutine(DownloadProcess());
 			return;
 		}
@@ -134,7 +137,7 @@ public class ShopMenuDetail : MonoBehaviour {
 				} else {
 					AppManager.Instance.buyingShopItem.isBuy = 1;
 				}
-				isPay = false;
+				isBought = true;
 				StartCoroutine(DownloadProcess());
 			} else {
 				Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_RubyLacked, MsgType.Select);

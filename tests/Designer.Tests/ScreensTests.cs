@@ -511,15 +511,34 @@ public class ScreensTests
 	}
 
 	[Fact]
-	public void AShopItemBoughtIsListedInTheDesignersTab()
+	public void FreeGoodsAreBoughtOnTheServerAndABoughtShopItemIsListedInTheDesignersTab()
 	{
 		using (var game = Intro())
 		{
-			AppManager.Instance.GetPackageItemToCode("wedding").isBuy = 1;
+			int ruby = AppManager.Instance.userInfo.ruby;
 			GameObject shop = OpenShop(game);
+			Action<string> tab = name => { game.Run("click " + name); Assert.True(game.Until(() => Items(shop).All(i => Tex(i, "ItemIcon") != null))); };
+			Action buy = () =>
+			{
+				game.Run("click ShopMenuDetail/BtnBuy");
+				Assert.True(game.Until(() => game.Find("ShopMenuDetail") == null && shop.activeSelf && !AppManager.Instance.IsLoading() && Items(shop).Length > 0));
+				tab("TabTop");
+			};
+			game.Run("click Grid/0/BtnItem");   // Lace Veil Dress of the free default package Wedding, not bought yet
+			game.Run("click PanelPopup/BtnOk");
+			Assert.Equal(StringText.Get(StringId.Str_FreeDownload), Text(game.Find("ShopMenuDetail"), "LblRuby"));
+			buy();
+			Assert.Equal(1, AppManager.Instance.GetPackageItemToCode("wedding").isBuy);
+			tab("TabNew");
+			game.Run("click Grid/3/BtnItem");   // Flower Crown, free
+			buy();
+			Assert.Equal(ruby, AppManager.Instance.userInfo.ruby);
+			tab("TabBuyList");
+			Assert.Equal(new[] { "Flower Crown" }, Items(shop).Select(i => Text(i, "ItemName")));
+			tab("TabTop");
 			game.Run("click Grid/0/BtnItem");   // Lace Veil Dress, 30
-			game.Run("click ShopMenuDetail/BtnBuy");
-			Assert.True(game.Until(() => game.Find("ShopMenuDetail") == null && shop.activeSelf && !AppManager.Instance.IsLoading()));
+			buy();
+			Assert.Equal(ruby - 30, AppManager.Instance.userInfo.ruby);
 			Assert.True(game.Until(() => Items(shop).Length == 4 && Text(Items(shop)[3], "ItemName") == "Lace Veil Dress"));
 			Assert.Equal(StringText.Get(StringId.Str_BuyEnd), Text(Items(shop)[3], "LblRuby"));
 			game.Run("key escape");
