@@ -31,7 +31,6 @@ public class ShopMenuDetail : MonoBehaviour {
 	private string code;
 	private string zipUrl;
 	private int zipCompSize;
-	private bool isPay;
 	private bool isBought;
 
 	void Awake() {
@@ -52,20 +51,19 @@ public class ShopMenuDetail : MonoBehaviour {
 
 	void Start () {
 		string itemName, previewUrl;
-		int ruby, sale;
+		int ruby, sale, state;
 		if (CurDetailMode == DetailMode.BuyPackage) {
 			PackageItem item = AppManager.Instance.buyingPackageItem;
 			code = item.code; itemName = item.name; previewUrl = item.previewUrl; zipUrl = item.zipUrl; zipCompSize = item.zipCompSize;
-			ruby = item.rubyPrice; sale = item.sale;
-			isPay = item.isBuy == 0 && item.isState != 3 && !item.isUpdate;
+			ruby = item.rubyPrice; sale = item.sale; state = item.isState;
 			isBought = item.isBuy == 1 || item.isUpdate;
 		} else {
 			ShopItem item = AppManager.Instance.buyingShopItem;
 			code = item.code; itemName = item.name; previewUrl = item.previewUrl; zipUrl = item.zipUrl; zipCompSize = item.zipCompSize;
-			ruby = item.rubyPrice; sale = item.sale;
-			isPay = item.isBuy == 0 && item.isState != 3;
+			ruby = item.rubyPrice; sale = item.sale; state = item.isState;
 			isBought = item.isBuy == 1;
 		}
+		bool isPay = !isBought && state != 3;
 
 		Utility.FindGameObject (panelDetail, "LblName").GetComponent<UILabel>().text = itemName;
 		Utility.FindGameObject (panelDetail, "SprRubyIcon").SetActive(isPay);
