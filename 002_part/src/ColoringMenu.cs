@@ -349,6 +349,7 @@ public class ColoringMenu : MonoBehaviour {
 										Texture2D texPalette = palettePan.GetComponent<UITexture>().mainTexture as Texture2D;
 										Color col = texPalette.GetPixel((int)(relativeVec2.x), (int)(relativeVec2.y));
 										coloringPicture.SelectedColor = col;
+										brushSize.GetComponent<UISprite>().color = col;
 						
 										AppManager.Instance.customColors.Add (col);
 										if (AppManager.Instance.customColors.Count > 8)
@@ -501,6 +502,7 @@ public class ColoringMenu : MonoBehaviour {
 			else
 			{
 					coloringPicture.SelectedColor = Color.white;
+					brushSize.GetComponent<UISprite>().color = coloringPicture.SelectedColor;
 			}
 
 	}
@@ -528,7 +530,7 @@ public class ColoringMenu : MonoBehaviour {
 	private void BrushDrawBtnClicked()
 	{
 			coloringPicture.picture.type = CPKPicture.CPKColouringType.DRAW;
-			coloringPicture.SelectedColor = coloringPicture.colors[selectedDefinedColorIndex];
+			coloringPicture.SelectedColor = brushSize.GetComponent<UISprite>().color;
 
 			if (panelEraserSize.activeSelf) HideEraserBrushSize();
 			
@@ -542,7 +544,7 @@ public class ColoringMenu : MonoBehaviour {
 			Utility.FindGameObject(btnEraser, "Background").SetActive(true);
 		
 			coloringPicture.picture.type = CPKPicture.CPKColouringType.FILL;
-			coloringPicture.SelectedColor = coloringPicture.colors[selectedDefinedColorIndex];
+			coloringPicture.SelectedColor = brushSize.GetComponent<UISprite>().color;
 
 			if (panelEraserSize.activeSelf) HideEraserBrushSize();
 			if (panelBrushSize.activeSelf) HideDrawBrushSize();

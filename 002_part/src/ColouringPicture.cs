@@ -128,7 +128,7 @@ public string SavePicture()
 		string savePath = Globals.basePath + "coloredlinebg.png";
 		
 		byte[] byte_date = picture.picture.EncodeToPNG();
-		File.WriteAllBytes(Globals.basePath + "linebg.png", byte_date);
+		File.WriteAllBytes(savePath, byte_date);
 		byte_date = null;
 		
 		return savePath;

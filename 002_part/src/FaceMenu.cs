@@ -454,6 +454,7 @@ public class FaceMenu : MonoBehaviour
             texSize = (int)(base3Texture.width * 1.2f);
         }
         var base4Texture = new Texture2D(texSize, texSize, TextureFormat.ARGB32, false);
+        base4Texture.SetPixels32(new Color32[texSize * texSize]);
         Color[] base3Colors = base3Texture.GetPixels(0, 0, base3Texture.width, base3Texture.height);
         base4Texture.SetPixels(base4Texture.width / 2 - base3Texture.width / 2, base4Texture.height / 2 - base3Texture.height / 2, base3Texture.width, base3Texture.height, base3Colors);
         base4Texture.Apply();
@@ -494,6 +495,7 @@ public class FaceMenu : MonoBehaviour
             cutH = baseTexture.height - cutY;
         }
         var newBaseTexture = new Texture2D(maskTexture.width, maskTexture.height, TextureFormat.ARGB32, false);
+        newBaseTexture.SetPixels32(new Color32[maskTexture.width * maskTexture.height]);
         if (cutW > 0 && cutH > 0)
         {
             Color[] baseColors = baseTexture.GetPixels(cutX, cutY, cutW, cutH);

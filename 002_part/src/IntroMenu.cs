@@ -937,7 +937,7 @@ public class IntroMenu : MonoBehaviour
                     float posY = float.Parse(underbarToken[2]);
                     
                     WWW www = new WWW("file://" + itemFile);
-                    yield return null;
+                    yield return www;
 
                     if (underbarToken[0] == "bg") {
                         Vector2 leftTopPos  = new Vector2(-240+www.texture.width / 2, 400-www.texture.height / 2);
@@ -1292,6 +1292,7 @@ public class IntroMenu : MonoBehaviour
 					avatarAniList.Add(www.texture);
 				}
 			}
+			www.Dispose();
 		}
 		StartEyeAnimation();
 

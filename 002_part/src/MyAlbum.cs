@@ -410,7 +410,7 @@ public class MyAlbum : MonoBehaviour
             sb.Append(AppManager.Instance.userInfo.userCode);
             sb.Append("&");
             sb.Append("nick_name=");
-            sb.Append(AppManager.Instance.userInfo.nickName);
+            sb.Append(Uri.EscapeDataString(AppManager.Instance.userInfo.nickName));
             
 			AppManager.Instance.prevSceneMode = Globals.SceneMode.MyAlbum;
             AndroidInterface.Instance.OpenGallery(sb.ToString());

@@ -814,6 +814,7 @@ public class MyProfile : MonoBehaviour {
 		
 		if(CurInputMode == InputMode.Name) {
 			if (inputText.text.Trim() == string.Empty) {
+				inputText.text = AppManager.Instance.userInfo.nickName;
 				sb.Append(AppManager.Instance.userInfo.nickName);
 			}
 			else {
@@ -829,6 +830,7 @@ public class MyProfile : MonoBehaviour {
 			sb.Append("|");
 			
 			if (inputText.text.Trim() == string.Empty) {
+				inputText.text = StringText.Get(StringId.Str_ProfileIntroDefault);
 				sb.Append(StringText.Get(StringId.Str_ProfileIntroDefault));
 			}
 			else {

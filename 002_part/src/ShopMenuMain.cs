@@ -231,6 +231,7 @@ public class ShopMenuMain : MonoBehaviour {
 			yield return www;
 			bannerTexs.Add(www.texture);
 			texBanner.GetComponent<UITexture>().mainTexture = www.texture;
+			www.Dispose();
 			if(!isBannerStart) {
 				this.StartBannerList();
 			}
@@ -242,9 +243,11 @@ public class ShopMenuMain : MonoBehaviour {
 	void CMD005CallBackItemList(string strJSON) {
 		if(strJSON == "-1") {
 			Debug.Log("CMD005CallBack : strJSON = -1");
+			AppManager.Instance.HideLoading ();
 			Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkDisconnected , MsgType.Alert);
 		} else if(strJSON == "0") {
 			Debug.Log("CMD005CallBack : strJSON = 0");
+			AppManager.Instance.HideLoading ();
 			Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkUnKnownError , MsgType.Alert);
 		} else {
 			JsonData jData = JsonMapper.ToObject(strJSON);
@@ -506,7 +509,8 @@ public class ShopMenuMain : MonoBehaviour {
 			gridItemScroll.GetComponent<UIGrid>().Reposition();
 			panelItemScroll.GetComponent<UIPanel>().Refresh();
 			
-			StartCoroutine(LoadItemIcon(curItems));
+			StopCoroutine("LoadItemIcon");
+			StartCoroutine("LoadItemIcon", curItems);
 		}
 	}
 

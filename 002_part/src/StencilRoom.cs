@@ -218,6 +218,7 @@ public class StencilRoom : MonoBehaviour
         }
 
         Texture2D base4Texture = new Texture2D(texSize, texSize, TextureFormat.ARGB32, false);
+        base4Texture.SetPixels32(new Color32[texSize * texSize]);
         Color[] base3Colors = base3Texture.GetPixels(0, 0, base3Texture.width, base3Texture.height);
         base4Texture.SetPixels(base4Texture.width / 2 - base3Texture.width / 2,
             base4Texture.height / 2 - base3Texture.height / 2, base3Texture.width, base3Texture.height, base3Colors);
@@ -261,6 +262,7 @@ public class StencilRoom : MonoBehaviour
         }
 
         newBaseTexture = new Texture2D(maskTexture.width, maskTexture.height, TextureFormat.ARGB32, false);
+        newBaseTexture.SetPixels32(new Color32[maskTexture.width * maskTexture.height]);
 
         if (cutW > 0 && cutH > 0)
         {

@@ -348,11 +348,13 @@ public class StencilRoomMenu : MonoBehaviour
         if (strJSON == "-1")
         {
             Debug.Log("CMD102CallBack : strJSON = -1");
+            AppManager.Instance.HideLoading();
             Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkDisconnected, MsgType.Alert);
         }
         else if (strJSON == "0")
         {
             Debug.Log("CMD102CallBack : strJSON = 0");
+            AppManager.Instance.HideLoading();
             Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkUnKnownError, MsgType.Alert);
         }
         else
@@ -385,11 +387,13 @@ public class StencilRoomMenu : MonoBehaviour
         if (strJSON == "-1")
         {
             Debug.Log("CMD004CallBack : strJSON = -1");
+            AppManager.Instance.HideLoading();
             Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkDisconnected, MsgType.Alert);
         }
         else if (strJSON == "0")
         {
             Debug.Log("CMD004CallBack : strJSON = 0");
+            AppManager.Instance.HideLoading();
             Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkUnKnownError, MsgType.Alert);
         }
         else
@@ -480,11 +484,13 @@ public class StencilRoomMenu : MonoBehaviour
         if (strJSON == "-1")
         {
             Debug.Log("CMD105CallBack : strJSON = -1");
+            AppManager.Instance.HideProgressing();
             Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkDisconnected, MsgType.Alert);
         }
         else if (strJSON == "0")
         {
             Debug.Log("CMD105CallBack : strJSON = 0");
+            AppManager.Instance.HideProgressing();
             Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkUnKnownError, MsgType.Alert);
         }
         else
@@ -497,17 +503,17 @@ public class StencilRoomMenu : MonoBehaviour
             if (result == 1)
             {
                 StartCoroutine(stencilRoom.MakeMaskedStencil());
+
+                if (Globals.USE_PARTY_TRACK)
+                {
+                    Partytrack.sendEvent(Globals.PT_TRK_EVENT_MAKEPATTERN);
+                }
             }
             else
             {
-                AppManager.Instance.HideLoading();
+                AppManager.Instance.HideProgressing();
 
                 Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_RubyLacked, MsgType.Select);
-            }
-
-            if (Globals.USE_PARTY_TRACK)
-            {
-                Partytrack.sendEvent(Globals.PT_TRK_EVENT_MAKEPATTERN);
             }
         }
     }

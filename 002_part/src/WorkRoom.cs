@@ -274,6 +274,7 @@ public class WorkRoom : MonoBehaviour
 			AppManager.Instance.faceInputed = false;
 		}
 		
+		bodyLoading			= true;
 		AddWorkRoomItem(diFace, false);
 
 		while(bodyLoading)
@@ -1347,7 +1348,7 @@ public class WorkRoom : MonoBehaviour
             SelectWorkRoomItem(item);
         }
 
-		bodyLoading = true;
+		bodyLoading = false;
 	}
 	
     /// <summary>

@@ -899,11 +899,13 @@ public class WorkRoomMenu : MonoBehaviour
         if (strJSON == "-1")
         {
             Debug.Log("CMD102CallBack : strJSON = -1");
+            AppManager.Instance.HideLoading();
             Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkDisconnected, MsgType.Alert);
         }
         else if (strJSON == "0")
         {
             Debug.Log("CMD102CallBack : strJSON = 0");
+            AppManager.Instance.HideLoading();
             Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkUnKnownError, MsgType.Alert);
         }
         else
@@ -934,11 +936,13 @@ public class WorkRoomMenu : MonoBehaviour
         if (strJSON == "-1")
         {
             Debug.Log("CMD004CallBack : strJSON = -1");
+            AppManager.Instance.HideLoading();
             Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkDisconnected, MsgType.Alert);
         }
         else if (strJSON == "0")
         {
             Debug.Log("CMD004CallBack : strJSON = 0");
+            AppManager.Instance.HideLoading();
             Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkUnKnownError, MsgType.Alert);
         }
         else
@@ -1619,7 +1623,7 @@ public class WorkRoomMenu : MonoBehaviour
                             }
                             else
                             {
-                                go.name = Convert.ToString(lockedIndex);
+                                go.name = Convert.ToString(lockedIndex + lastIndex);
                             }
 
                             tabMenuScrollItemList[j] = go;
@@ -2081,7 +2085,7 @@ public class WorkRoomMenu : MonoBehaviour
         }
         else if (this.BottomMenuSelected == BottomMenu.Background)
         {
-            if (id == 999)
+            if (designItem == null)
             {
                 this.workRoom.RemoveBackground();
                 this.BottomMenuSelected = BottomMenu.None;
@@ -2110,7 +2114,7 @@ public class WorkRoomMenu : MonoBehaviour
         {
             if (this.DecoTabMenuSelected == DecoTapMenu.Frame)
             {
-                if (id == 999)
+                if (designItem == null)
                 {
                     this.workRoom.RemoveFrame();
                     this.BottomMenuSelected = BottomMenu.None;

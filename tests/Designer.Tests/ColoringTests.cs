@@ -141,6 +141,9 @@ public class ColoringTests
 			game.Run("tap 100 60");
 			Assert.Equal(palette.GetPixel(100, 30), cp.picture.brushColor);
 			Assert.Single(AppManager.Instance.customColors);
+			game.Run("click BtnEraser");
+			game.Run("click BtnFill");                 // the picked colour comes back, not the last sample
+			Assert.Equal(palette.GetPixel(100, 30), cp.picture.brushColor);
 			game.Run("click DefinedColorRoot/3");      // no colour kept there yet
 			Assert.Equal(Color.white, cp.picture.brushColor);
 
@@ -179,7 +182,7 @@ public class ColoringTests
 
 			game.Run("click BtnNext");
 			Assert.True(game.Until(() => Engine.CurrentScene == "Designer"));
-			game.Frames(5);
+			Assert.True(game.Until(() => game.Find("WorkRoom/SprBackground").GetComponent<tk2dSpriteFromTexture>().texture != null));
 			Texture bg = game.Find("WorkRoom/SprBackground").GetComponent<tk2dSpriteFromTexture>().texture;
 			Assert.Equal(480, bg.width);
 			Assert.Equal(800, bg.height);
@@ -254,6 +257,7 @@ public class ColoringTests
 			Assert.Equal(Black, Px(pic, 150, 1));
 			Assert.Equal(White, Px(pic, 150, 120));
 			Assert.Equal(pic.texture, cp.GetPicture());
+			Assert.True(File.Exists(cp.SavePicture()));
 
 			cp.SetPicture(WriteLineArt(game, 200, 100));
 			game.Frames(2);

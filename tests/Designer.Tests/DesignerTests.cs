@@ -134,13 +134,16 @@ public class DesignerTests
 			game.Run("click DressTab2_Dress");  // dresses: "99" free at 0, 2, 4; avatar 0 at 1, 2, 5
 			Assert.Equal(new[] { "dress_99_top_0_0_99_40_110_blouse.png", "dress_99_suit_0_0_99_25_100_weddingdress.png", "dress_99_skirts_0_0_99_30_200_skirt.png", "dress_0_outer_0_0_99_35_105_bolero.png" }, Files(game));
 			Assert.Equal(new[] { false, true, false, true }, Grid(game).Select(s => s.Locked));
-			Assert.Equal(new[] { "0", "2", "1", "2" }, Grid(game).Select(s => s.name));
+			Assert.Equal(new[] { "0", "2", "1", "3" }, Grid(game).Select(s => s.name));
 			Assert.True(game.Find("PanelItemScroll/Grid").GetComponent<UIGrid>().sorted);
 			game.Run("click BotMenu2_Hair");    // hair: the first two free
 			game.Run("click HairTab2_HairStyle");
 			Assert.Equal(new[] { false, false }, Grid(game).Select(s => s.Locked));
 			game.Run("click BotMenu5_Deco");    // deco: never locked
 			Assert.Equal(new[] { false, false }, Grid(game).Select(s => s.Locked));
+			Pick(game, "BotMenu4_Background", null, "1");
+			Pick(game, "BotMenu4_Background", null, "0");   // the 'none' entry, renamed for the order, removes it
+			Assert.Same(Utility.GetTexture("workroom_bg"), Room.GetBackgroundTex());
 		}
 	}
 
@@ -355,6 +358,13 @@ public class DesignerTests
 			game.Run("click DressTab2_Dress");
 			game.Run("click Grid/2");
 			Assert.Equal(MsgId.Msg_BuyLifePackage, game.Find("Popup/PanelPopup").GetComponent<PopupManager>().msgId);
+			Globals.SERVER_URL = "http://127.0.0.1:9";      // unreachable: the loading closes
+			game.Run("click Popup/PanelPopup/BtnOk");
+			Assert.True(game.Until(() => game.Find("Popup") != null && game.Find("Popup/PanelPopup").GetComponent<PopupManager>().msgId == MsgId.Msg_NetworkDisconnected));
+			Assert.False(AppManager.Instance.IsLoading());
+			game.Run("key escape");
+			Globals.SERVER_URL = game.Server.BaseUrl;
+			game.Run("click Grid/2");
 			game.Run("click Popup/PanelPopup/BtnOk");
 			Assert.True(game.Until(() => game.Find("Popup") != null && game.Find("Popup/PanelPopup").GetComponent<PopupManager>().msgId == MsgId.Msg_BuyedLifePackage));
 			Assert.False(AppManager.Instance.packageItems[0].isLock);

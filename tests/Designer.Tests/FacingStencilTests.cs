@@ -316,6 +316,14 @@ public class FacingStencilTests
 			GameObject.Find("StencilRoomMenu").SetActive(true);
 
 			AppManager.Instance.userInfo.ruby = 10;
+			AppManager.Instance.userInfo.userCode = 1;     // a designer with no ruby on the server: refused, the progress closes
+			game.Run("click TopBtnNext");
+			game.Run("click PanelPopup/BtnOk");
+			Assert.True(game.Until(() => game.Find("PanelPopup") != null && game.Find("PanelPopup").GetComponent<PopupManager>().msgId == MsgId.Msg_RubyLacked));
+			Assert.False(AppManager.Instance.IsProgressing());
+			game.Run("click PanelPopup/BtnNo");
+
+			AppManager.Instance.userInfo.ruby = 10;
 			AppManager.Instance.userInfo.userCode = Login(game);
 			game.Run("click TopBtnNext");
 			Assert.Equal(MsgId.Msg_MyPatternUsedSelect, game.Find("PanelPopup").GetComponent<PopupManager>().msgId);
@@ -334,6 +342,13 @@ public class FacingStencilTests
 			game.Run("click Grid/5");
 			Assert.Equal("wedding 패키지를 루비 300개로 평생 소장할까요?", game.Find("PanelPopup/LblMsg").GetComponent<UILabel>().text);
 			Assert.False(game.Find("StencilRoom").GetComponent<StencilRoom>().patternUpdated);
+			Globals.SERVER_URL = "http://127.0.0.1:9";      // unreachable: the loading closes
+			game.Run("click PanelPopup/BtnOk");
+			Assert.True(game.Until(() => game.Find("PanelPopup") != null && game.Find("PanelPopup").GetComponent<PopupManager>().msgId == MsgId.Msg_NetworkDisconnected));
+			Assert.False(AppManager.Instance.IsLoading());
+			game.Run("key escape");
+			Globals.SERVER_URL = game.Server.BaseUrl;
+			game.Run("click Grid/5");
 			AppManager.Instance.userInfo.userCode = Login(game);
 			game.Run("click PanelPopup/BtnOk");
 			Assert.True(game.Until(() => game.Find("PanelPopup") != null && game.Find("PanelPopup").GetComponent<PopupManager>().msgId == MsgId.Msg_BuyedLifePackage));

@@ -66,6 +66,13 @@ public class ScreensTests
 			game.Run("click PanelTopBar/BtnPrev");
 			Assert.True(shop == null && intro.activeSelf);
 			Assert.False(Globals.isAdBanner);
+
+			Globals.SERVER_URL = "http://127.0.0.1:9";      // unreachable: the loading closes, escape closes the popups and the shop
+			game.Run("click BtnShop");
+			Assert.True(game.Until(() => PopupMsg(game) == MsgId.Msg_NetworkDisconnected));
+			Assert.False(AppManager.Instance.IsLoading());
+			for (int i = 0; i < 3; i++) game.Run("key escape");
+			Assert.True(game.Find("ShopMenuMain") == null && intro.activeSelf);
 		}
 	}
 
@@ -91,6 +98,10 @@ public class ScreensTests
 			Assert.False(Shown(top[3], "SprRubyIcon"));
 			Assert.True(Shown(top[1], "SprSaleBg") && !Shown(top[0], "SprSaleBg") && !Shown(top[1], "SprNew") && Shown(top[2], "SprNew"));
 
+			// the bought tab chosen while the fourth icon is loading: the old list's loading stops
+			Assert.True(game.Until(() => Tex(top[2], "ItemIcon") != null));
+			game.Frames(1);
+			game.Run("click TabBuyList");
 			game.Run("click TabNew");
 			Assert.Equal("eca", names());
 			Assert.False(Shown(Items(shop)[2], "SprSaleBg"));   // bought: no sale mark
@@ -216,6 +227,11 @@ public class ScreensTests
 			game.Run("call MyProfile ProfileUploadComplete 1");
 			Assert.Equal("Mina Park", Text(profile, "BtnName/Label"));
 			Assert.Equal("Mina Park", user.nickName);
+			game.Run("click BtnName");                              // a cleared name uploads and keeps the name
+			game.Run("click PanelInput/BtnDelete");
+			game.Run("click BtnSubmit");
+			game.Run("call MyProfile ProfileUploadComplete 1");
+			Assert.True(Text(profile, "BtnName/Label") == "Mina Park" && user.nickName == "Mina Park");
 
 			game.Run("click BtnIntro");
 			Assert.Equal(40, input.maxChars);

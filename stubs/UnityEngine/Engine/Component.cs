@@ -1,6 +1,7 @@
 // Stand-in for Unity's Component, Behaviour, MonoBehaviour, coroutine yield types (not Unity).
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -44,6 +45,20 @@ namespace UnityEngine
             Engine.Step(c);
             return c;
         }
+
+        // The by-name form: only a coroutine started this way can be stopped by its method's name.
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            Coroutine c = StartCoroutine((IEnumerator)m.Invoke(this, new[] { value }));
+            if (c != null) c.methodName = methodName;
+            return c;
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.methodName == methodName) c.stopped = true;
+        }
     }
 
     public class YieldInstruction { }
@@ -56,6 +71,7 @@ namespace UnityEngine
         internal int waitFrame;
         internal float resumeTime;
         internal Coroutine waitFor;
+        internal string methodName;
     }
 
     public sealed class WaitForSeconds : YieldInstruction
