@@ -358,7 +358,7 @@ public class DesignerTests
 			game.Run("click DressTab2_Dress");
 			game.Run("click Grid/2");
 			Assert.Equal(MsgId.Msg_BuyLifePackage, game.Find("Popup/PanelPopup").GetComponent<PopupManager>().msgId);
-			Globals.SERVER_URL = "http://127.0.0.1:9";      // unreachable: the loading closes
+			Globals.SERVER_URL = Game.Unreachable;      // the loading closes
 			game.Run("click Popup/PanelPopup/BtnOk");
 			Assert.True(game.Until(() => game.Find("Popup") != null && game.Find("Popup/PanelPopup").GetComponent<PopupManager>().msgId == MsgId.Msg_NetworkDisconnected));
 			Assert.False(AppManager.Instance.IsLoading());

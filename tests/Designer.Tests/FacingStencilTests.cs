@@ -342,7 +342,7 @@ public class FacingStencilTests
 			game.Run("click Grid/5");
 			Assert.Equal("wedding 패키지를 루비 300개로 평생 소장할까요?", game.Find("PanelPopup/LblMsg").GetComponent<UILabel>().text);
 			Assert.False(game.Find("StencilRoom").GetComponent<StencilRoom>().patternUpdated);
-			Globals.SERVER_URL = "http://127.0.0.1:9";      // unreachable: the loading closes
+			Globals.SERVER_URL = Game.Unreachable;      // the loading closes
 			game.Run("click PanelPopup/BtnOk");
 			Assert.True(game.Until(() => game.Find("PanelPopup") != null && game.Find("PanelPopup").GetComponent<PopupManager>().msgId == MsgId.Msg_NetworkDisconnected));
 			Assert.False(AppManager.Instance.IsLoading());

@@ -14,6 +14,7 @@ public sealed class Game : IDisposable
 	public readonly GameServer Server;
 	public readonly string Data;
 	public readonly List<string> Log = new List<string>();
+	public const string Unreachable = "http://127.0.0.1:9";    // no server listens there
 
 	public Game(string scene = "Intro", string lang = "ko", bool server = true, string data = null)
 	{
@@ -30,7 +31,7 @@ public sealed class Game : IDisposable
 			Server.Start();
 			Globals.SERVER_URL = Server.BaseUrl;
 		}
-		else Globals.SERVER_URL = "http://127.0.0.1:9";
+		else Globals.SERVER_URL = Unreachable;
 		Scenes.Register();
 		if (scene != null) Load(scene);
 	}

@@ -67,7 +67,7 @@ public class ScreensTests
 			Assert.True(shop == null && intro.activeSelf);
 			Assert.False(Globals.isAdBanner);
 
-			Globals.SERVER_URL = "http://127.0.0.1:9";      // unreachable: the loading closes, escape closes the popups and the shop
+			Globals.SERVER_URL = Game.Unreachable;      // the loading closes, escape closes the popups and the shop
 			game.Run("click BtnShop");
 			Assert.True(game.Until(() => PopupMsg(game) == MsgId.Msg_NetworkDisconnected));
 			Assert.False(AppManager.Instance.IsLoading());
