@@ -40,7 +40,7 @@ public class AppManager : MonoBehaviour
 	public Globals.SceneMode	prevSceneMode = Globals.SceneMode.None;
 	public string				packageSelected;
 	public string				avatarSelected;
-	public int					isSound = 1;
+	public int					isSound = (int)Globals.Toggle.On;
 	public AudioClip			scIntroBgm;
 	public AudioClip			scDesignerBgm;
 

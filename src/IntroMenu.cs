@@ -1183,7 +1183,7 @@ public class IntroMenu : MonoBehaviour
 
     void SetSoundState(int on)
     {
-        if (on == 1) {
+        if (on == (int)Globals.Toggle.On) {
 	        if (AppManager.Instance.scIntroBgm == null) {
 	            AppManager.Instance.scIntroBgm = null;
 	            AppManager.Instance.scIntroBgm = Resources.Load("sound/BGM/title") as AudioClip;

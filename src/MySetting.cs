@@ -56,7 +56,7 @@ public class MySetting : MonoBehaviour {
 	}
 
 	void SoundBtnClicked() {
-		AppManager.Instance.isSound = chbSound.isChecked ? 1 : 0;
+		AppManager.Instance.isSound = chbSound.isChecked ? (int)Globals.Toggle.On : 0;
 		PlayerPrefs.SetInt("sound", AppManager.Instance.isSound);
 	}
 

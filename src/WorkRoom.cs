@@ -1336,7 +1336,7 @@ public class WorkRoom : MonoBehaviour
 
         if (!loadingSavedItem)
         {
-            if (AppManager.Instance.isSound == 1)
+            if (AppManager.Instance.isSound == (int)Globals.Toggle.On)
             {
                 var rnd = UnityEngine.Random.Range(1, 16);
                 var rndString = rnd.ToString();
