@@ -7,7 +7,7 @@ using UnityEngine;
  */
 public class Globals
 {
-	//-- server (Player --server, tests)
+	//-- game server (set at start)
 	public static string SERVER_URL = "http://127.0.0.1:8080";
 
 	//-- paths
