@@ -1,6 +1,6 @@
 using UnityEngine;
 [System.Serializable]
-public partial class bord : MonoBehaviour {
+public class bord : MonoBehaviour {
     private Camera cam;
     public int type;
     public bord() {}

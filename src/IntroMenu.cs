@@ -1297,8 +1297,8 @@ public class IntroMenu : MonoBehaviour
 		StartEyeAnimation();
 
 		//-- play avatar sfx
-		if( AppManager.Instance.isSound == 1 ) {
-			AudioSource checkThisSource = SoundManager.PlaySFX( SoundManager.Load( "avatar_select" ) );
+		if( AppManager.Instance.isSound == (int)Globals.Toggle.On ) {
+			SoundManager.PlaySFX( SoundManager.Load( "avatar_select" ) );
 		}
 		
 		SoundManager.SetIgnoreLevelLoad(false);

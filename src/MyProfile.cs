@@ -496,7 +496,6 @@ public class MyProfile : MonoBehaviour {
 		{
 			//형변환
 			JsonData jd = JsonMapper.ToObject(strJSON);
-			JsonData jsonData = JsonMapper.ToObject(jd["CMD012"].ToJson());
 			
 			string result = jd["CMD012"]["result"].ToString();
 			if(result == "1")

@@ -225,12 +225,12 @@ public class ShopMenuMain : MonoBehaviour {
 
 	IEnumerator LoadBannerProcess(int index, string url) {
 		if(bannerTexs.Count > index) {
-			texBanner.GetComponent<UITexture>().mainTexture = bannerTexs[index];
+			texBanner.mainTexture = bannerTexs[index];
 		} else {
 			WWW www = new WWW(url);
 			yield return www;
 			bannerTexs.Add(www.texture);
-			texBanner.GetComponent<UITexture>().mainTexture = www.texture;
+			texBanner.mainTexture = www.texture;
 			www.Dispose();
 			if(!isBannerStart) {
 				this.StartBannerList();
@@ -491,7 +491,6 @@ public class ShopMenuMain : MonoBehaviour {
 				bannerHeight += 80;
 			}
 
-			float ratio = (float)Screen.width / (float)Screen.height;
 			float yValue = 110;
 			float result = (Screen.width / 480f) * 800f;
 			
@@ -627,7 +626,7 @@ public class ShopMenuMain : MonoBehaviour {
 			for(int i=0; i<packCnt; i++) {
 				if(AppManager.Instance.packageItems[i].isBuy == 0) {
 					string[] packParseCode = AppManager.Instance.packageItems[i].code.Split('_');
-					if(curItemParseCode[1].ToString() == packParseCode[0].ToString()) {
+					if(curItemParseCode[1] == packParseCode[0]) {
 						pName = AppManager.Instance.packageItems[i].name;
 						bBuyPackageItem = true;
 						packageIndex = i;
@@ -635,7 +634,7 @@ public class ShopMenuMain : MonoBehaviour {
 					}
 				} else {
 					string[] packParseCode = AppManager.Instance.packageItems[i].code.Split('_');
-					if(curItemParseCode[1].ToString() == packParseCode[0].ToString() && !Directory.Exists(Globals.itemPath + AppManager.Instance.packageItems[i].code)) {
+					if(curItemParseCode[1] == packParseCode[0] && !Directory.Exists(Globals.itemPath + AppManager.Instance.packageItems[i].code)) {
 						pName = AppManager.Instance.packageItems[i].name;
 						bBuyPackageItem = true;
 						packageIndex = i;

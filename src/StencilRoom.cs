@@ -287,7 +287,7 @@ public class StencilRoom : MonoBehaviour
         Resources.UnloadUnusedAssets();
         System.GC.Collect();
 
-        AndroidInterface.Instance.MakeMaskedPattern(stencilDesignItem.itemName); ;
+        AndroidInterface.Instance.MakeMaskedPattern(stencilDesignItem.itemName);
         #endregion
     }
 }

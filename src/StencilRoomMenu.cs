@@ -55,7 +55,8 @@ public class StencilRoomMenu : MonoBehaviour
 
     private List<GameObject> stencilScrollItemList = new List<GameObject>();
 
-    private GameObject stencilRoomObj;    private StencilRoom stencilRoom;
+    private GameObject stencilRoomObj;
+    private StencilRoom stencilRoom;
 
     public bool myPatternUsed = false;
 
@@ -200,7 +201,7 @@ public class StencilRoomMenu : MonoBehaviour
 
     private void Awake()
     {
-        UIRoot comUIRoot = base.gameObject.GetComponent<UIRoot>();
+        UIRoot comUIRoot = this.gameObject.GetComponent<UIRoot>();
         comUIRoot.manualHeight = Utility.GetAppFixedManualHeight();
 
         this.anchorTop = Utility.FindGameObject(this.gameObject, "AnchorTop");
@@ -349,13 +350,13 @@ public class StencilRoomMenu : MonoBehaviour
         {
             Debug.Log("CMD102CallBack : strJSON = -1");
             AppManager.Instance.HideLoading();
-            Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkDisconnected, MsgType.Alert);
+            Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkDisconnected, MsgType.Alert);
         }
         else if (strJSON == "0")
         {
             Debug.Log("CMD102CallBack : strJSON = 0");
             AppManager.Instance.HideLoading();
-            Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkUnKnownError, MsgType.Alert);
+            Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkUnKnownError, MsgType.Alert);
         }
         else
         {
@@ -366,7 +367,7 @@ public class StencilRoomMenu : MonoBehaviour
 
             if (result == 1)
             {
-                NetworkManager.Request("CMD004", string.Empty, false, base.gameObject, "CMD004CallBackRefreshPackage");
+                NetworkManager.Request("CMD004", string.Empty, false, this.gameObject, "CMD004CallBackRefreshPackage");
 
                 if (Globals.USE_PARTY_TRACK)
                 {
@@ -377,7 +378,7 @@ public class StencilRoomMenu : MonoBehaviour
             {
                 AppManager.Instance.HideLoading();
 
-                Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_RubyLacked, MsgType.Select);
+                Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_RubyLacked, MsgType.Select);
             }
         }
     }
@@ -388,13 +389,13 @@ public class StencilRoomMenu : MonoBehaviour
         {
             Debug.Log("CMD004CallBack : strJSON = -1");
             AppManager.Instance.HideLoading();
-            Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkDisconnected, MsgType.Alert);
+            Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkDisconnected, MsgType.Alert);
         }
         else if (strJSON == "0")
         {
             Debug.Log("CMD004CallBack : strJSON = 0");
             AppManager.Instance.HideLoading();
-            Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkUnKnownError, MsgType.Alert);
+            Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkUnKnownError, MsgType.Alert);
         }
         else
         {
@@ -475,7 +476,7 @@ public class StencilRoomMenu : MonoBehaviour
             PackageItem selectedPackageItem = AppManager.Instance.GetPackageItemToCode(AppManager.Instance.packageSelected);
             replaceStrings[0] = selectedPackageItem.name;
 
-            Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_BuyedLifePackage, MsgType.Alert, replaceStrings);
+            Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_BuyedLifePackage, MsgType.Alert, replaceStrings);
         }
     }
 
@@ -485,13 +486,13 @@ public class StencilRoomMenu : MonoBehaviour
         {
             Debug.Log("CMD105CallBack : strJSON = -1");
             AppManager.Instance.HideProgressing();
-            Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkDisconnected, MsgType.Alert);
+            Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkDisconnected, MsgType.Alert);
         }
         else if (strJSON == "0")
         {
             Debug.Log("CMD105CallBack : strJSON = 0");
             AppManager.Instance.HideProgressing();
-            Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_NetworkUnKnownError, MsgType.Alert);
+            Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkUnKnownError, MsgType.Alert);
         }
         else
         {
@@ -513,7 +514,7 @@ public class StencilRoomMenu : MonoBehaviour
             {
                 AppManager.Instance.HideProgressing();
 
-                Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_RubyLacked, MsgType.Select);
+                Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_RubyLacked, MsgType.Select);
             }
         }
     }
@@ -756,11 +757,11 @@ public class StencilRoomMenu : MonoBehaviour
             {
                 if (AppManager.Instance.userInfo.ruby < 5)
                 {
-                    Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_MyPatternUsed, MsgType.Select);
+                    Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_MyPatternUsed, MsgType.Select);
                 }
                 else
                 {
-                    Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_MyPatternUsedSelect, MsgType.Select);
+                    Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_MyPatternUsedSelect, MsgType.Select);
                 }
             }
             else
@@ -770,7 +771,7 @@ public class StencilRoomMenu : MonoBehaviour
         }
         else
         {
-            Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_PatternNotSelected, MsgType.Alert);
+            Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_PatternNotSelected, MsgType.Alert);
         }
     }
 
@@ -847,7 +848,7 @@ public class StencilRoomMenu : MonoBehaviour
                 replaceStrings[0] = selectedPackageItem.name;
                 replaceStrings[1] = Utility.GetMoneyFormatString(selectedPackageItem.rubyPrice);
 
-                Strings.ShowPopupMsg(0, base.gameObject, MsgId.Msg_BuyLifePackage, MsgType.Select, replaceStrings);
+                Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_BuyLifePackage, MsgType.Select, replaceStrings);
             }
             else
             {
@@ -930,13 +931,13 @@ public class StencilRoomMenu : MonoBehaviour
 
                     jsonReq.AddField("code", AppManager.Instance.packageSelected);
 
-                    NetworkManager.Request("CMD102", jsonReq.ToString(), false, base.gameObject, "CMD102CallBackBuyLifePackage");
+                    NetworkManager.Request("CMD102", jsonReq.ToString(), false, this.gameObject, "CMD102CallBackBuyLifePackage");
                 }
                 break;
             case MsgId.Msg_RubyLacked:
                 if (sender.tag == "0")
                 {
-                    base.gameObject.SetActive(false);
+                    this.gameObject.SetActive(false);
 
                     GameObject chargeRubyObj = (GameObject)UnityEngine.Object.Instantiate(
                                                                             Utility.GetPrefab("ChargeRuby"),
@@ -956,7 +957,7 @@ public class StencilRoomMenu : MonoBehaviour
             case MsgId.Msg_MyPatternUsed:
                 if (sender.tag == "0")
                 {
-                    base.gameObject.SetActive(false);
+                    this.gameObject.SetActive(false);
 
                     GameObject chargeRubyObj = (GameObject)UnityEngine.Object.Instantiate(
                                                                             Utility.GetPrefab("ChargeRuby"),
@@ -975,7 +976,7 @@ public class StencilRoomMenu : MonoBehaviour
 
                     jsonReq.AddField("type", "1");
 
-                    NetworkManager.Request("CMD105", jsonReq.ToString(), false, base.gameObject, "CMD105CallBackBuyMyPatternUsed");
+                    NetworkManager.Request("CMD105", jsonReq.ToString(), false, this.gameObject, "CMD105CallBackBuyMyPatternUsed");
                 }
                 break;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Text;
-using System.Runtime.CompilerServices;
 
 public class Tutorial : MonoBehaviour {
     GameObject panelTopBar = null;

@@ -224,7 +224,6 @@ public class WorkRoom : MonoBehaviour
 
             Vector2     texSize = wri.GetTextureSize();
 
-			Vector3     rot     = Vector3.zero;
 			Vector3     org     = curSelectedWorkItem.transform.position;
 			Vector3     mod     = new Vector3(org.x + texSize.x/2.0f, org.y - texSize.y/2.0f, -4.0f);
 			Vector3     dir1    = mod - curSelectedWorkItem.transform.position;
@@ -234,8 +233,6 @@ public class WorkRoom : MonoBehaviour
 			float       angle2  = Mathf.Atan2(dir2.y,dir2.x);
 			float       dif     = angle - angle2;
 			float       res     = dif * 180 / Mathf.PI;
-			
-			rot.z = -res;
 			
 			curSelectedWorkItem.transform.rotation = Quaternion.Euler(new Vector3(0.0f,0.0f,-res));
 		}
@@ -668,7 +665,7 @@ public class WorkRoom : MonoBehaviour
         WorkRoomItem    wri     = itemParent.GetComponent<WorkRoomItem>();
         wri.DesignItem                          = di;
 
-		UILabel						textLabel	= Utility.FindGameObject(itemParent, "Texture").GetComponent<UILabel>() as UILabel;
+		UILabel						textLabel	= Utility.FindGameObject(itemParent, "Texture").GetComponent<UILabel>();
 		textLabel.text							= di.text;
 
 		if(di.textColor < 0 || di.textColor >= colors.Length)

@@ -2023,8 +2023,6 @@ public class WorkRoomMenu : MonoBehaviour
 
     private void TabMenuScrollItemClicked(GameObject sender)
     {
-        int id = (int)Convert.ToInt32(sender.name);
-
         DItem designItem = sender.GetComponent<TabMenuScrollItem>().designItem;
 
         // Locked item: offer to buy the whole package with ruby
