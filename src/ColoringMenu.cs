@@ -370,14 +370,14 @@ public class ColoringMenu : MonoBehaviour {
 		{
 				for(int i = 0; i < 8; i++)
 				{
-						GameObject colorRoot = Utility.FindGameObject(colorPaletteRoot, System.Convert.ToString(i));
+						GameObject colorSlot = Utility.FindGameObject(colorPaletteRoot, System.Convert.ToString(i));
 						if (i < AppManager.Instance.customColors.Count)
 						{
-								Utility.FindGameObject(colorRoot, "Background").GetComponent<UISprite>().color = AppManager.Instance.customColors[i];
+								Utility.FindGameObject(colorSlot, "Background").GetComponent<UISprite>().color = AppManager.Instance.customColors[i];
 						}
 						else
 						{
-								Utility.FindGameObject(colorRoot, "Background").GetComponent<UISprite>().color = Color.white;
+								Utility.FindGameObject(colorSlot, "Background").GetComponent<UISprite>().color = Color.white;
 						}
 				}				
 		}
@@ -420,12 +420,12 @@ public class ColoringMenu : MonoBehaviour {
 			
 			yield return null;
 			
-			Color32[] c1 = ScaleUnityTexture.ScaleLanczos(fullScreen.GetPixels32(), fullScreen.width, 480, 800);
+			Color32[] scaledColors = ScaleUnityTexture.ScaleLanczos(fullScreen.GetPixels32(), fullScreen.width, 480, 800);
 			
 			yield return null;
 			
 			Texture2D scaledTexture = new Texture2D(480, 800, TextureFormat.RGBA32, false);
-			scaledTexture.SetPixels32(c1);
+			scaledTexture.SetPixels32(scaledColors);
 			scaledTexture.Apply();
 			
 			yield return null;
@@ -493,10 +493,10 @@ public class ColoringMenu : MonoBehaviour {
 	
 	void DefinedColorSelected(GameObject sender)
 	{
-			int num = int.Parse(sender.name);
-			if(AppManager.Instance.customColors.Count > num)
+			int colorIndex = int.Parse(sender.name);
+			if(AppManager.Instance.customColors.Count > colorIndex)
 			{
-					coloringPicture.SelectedColor = AppManager.Instance.customColors[num];
+					coloringPicture.SelectedColor = AppManager.Instance.customColors[colorIndex];
 					brushSize.GetComponent<UISprite>().color = coloringPicture.SelectedColor;
 			}
 			else

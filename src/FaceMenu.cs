@@ -463,9 +463,9 @@ public class FaceMenu : MonoBehaviour
 
         // 回転
         float angle = 0f;
-        Vector3 vc3 = Vector3.zero;
-        sprFace.transform.localRotation.ToAngleAxis(out angle, out vc3);
-        Texture2D baseTexture = TextureHelper.RotateTexture(base4Texture, -angle * vc3.z);
+        Vector3 axis = Vector3.zero;
+        sprFace.transform.localRotation.ToAngleAxis(out angle, out axis);
+        Texture2D baseTexture = TextureHelper.RotateTexture(base4Texture, -angle * axis.z);
 
         yield return null;
 

@@ -57,7 +57,7 @@ public class IntroMenu : MonoBehaviour
 	
     //-- common
     private DisplayState _curDisplay;
-    private float loadingRate;
+    private float animationTime;
     private UIButtonMessage btnMsg;
     private int packageIndex;
     private StringBuilder sb = new StringBuilder();
@@ -282,8 +282,8 @@ public class IntroMenu : MonoBehaviour
 		switch (CurDisplay) {
 		case DisplayState.Avatar: {
 			if (isEyeAnimation) {
-				loadingRate += 1 * Time.deltaTime;
-				if (loadingRate > 0.1f) {
+				animationTime += 1 * Time.deltaTime;
+				if (animationTime > 0.1f) {
 
 					if (AppManager.Instance.avatarSelected == "0") {
 
@@ -312,7 +312,7 @@ public class IntroMenu : MonoBehaviour
 						sprAvatarSelectAni.GetComponent<UISpriteAnimation>().Reset();
 					}
 
-					loadingRate = 0;
+					animationTime = 0;
 					if (eyeAnimationPingPong == 0) {
 						eyeAnimationIndex++;
 
@@ -330,8 +330,8 @@ public class IntroMenu : MonoBehaviour
 			} else {
 				//-- Touch Animation
 				if (sprTouch1.activeSelf) {
-					loadingRate += 1 * Time.deltaTime;
-					if (loadingRate > 5.0f) {
+					animationTime += 1 * Time.deltaTime;
+					if (animationTime > 5.0f) {
 						sprTouch1.SetActive(false);
 						sprTouch2.SetActive(false);
 					}
@@ -755,12 +755,12 @@ public class IntroMenu : MonoBehaviour
         Strings.ShowPopupMsg(0, gameObject, MsgId.Msg_NetworkError2, MsgType.Alert);
     }
     
-    IEnumerator ExtractInsetDefaultPackageProgress(string zipName)
+    IEnumerator ExtractInsetDefaultPackageProgress(string progress)
     {
         //-- init starting check t count
     	startTime = 0f;
     	
-    	if (zipName == "T")
+    	if (progress == "T")
     	{
     		lblLoading.text = StringText.Get(StringId.Str_Loading);
         	lblText.text = string.Empty;
@@ -835,7 +835,7 @@ public class IntroMenu : MonoBehaviour
 		        
 	            AppManager.Instance.ZipExtract(Globals.zipPath + filename, Globals.basePath, gameObject, "ExtractDefaultPackageProgress");
             }	
-    	} else if (zipName == "F") {
+    	} else if (progress == "F") {
         	lblLoading.text = StringText.Get(StringId.Str_ExtractingFail);
         	lblText.text = string.Empty;
         	Directory.Delete(Globals.basePath, true);
@@ -845,12 +845,12 @@ public class IntroMenu : MonoBehaviour
     	}
     }
     
-    void ExtractDefaultPackageProgress(string zipName)
+    void ExtractDefaultPackageProgress(string progress)
     {
         //-- init starting check t count
     	startTime = 0f;
 
-    	if (zipName == "T") {
+    	if (progress == "T") {
     		lblLoading.text = StringText.Get(StringId.Str_Loading);
         	lblText.text = string.Empty;
 
@@ -861,7 +861,7 @@ public class IntroMenu : MonoBehaviour
             } else {
                 NetworkManager.Request("CMD004", string.Empty, false, gameObject, "CMD004CallBack");
             }
-    	} else if (zipName == "F") {
+    	} else if (progress == "F") {
         	lblLoading.text = StringText.Get(StringId.Str_ExtractingFail);
         	lblText.text = string.Empty;
         	Directory.Delete(Globals.basePath, true);
@@ -903,7 +903,7 @@ public class IntroMenu : MonoBehaviour
 				package.SetActive(false);
 				avatar.SetActive(true);
 
-                loadingRate = 0;
+                animationTime = 0;
 				break;
 			}
 			}
@@ -1251,9 +1251,9 @@ public class IntroMenu : MonoBehaviour
     {
     	gameObject.SetActive(false);
 
-        GameObject gameMode = (GameObject)Instantiate(Utility.GetPrefab("ChargeRuby"), Vector3.zero, Quaternion.identity);
-        gameMode.name = "ChargeRuby";
-        gameMode.GetComponent<ChargeRuby>().parentView = gameObject;
+        GameObject chargeRuby = (GameObject)Instantiate(Utility.GetPrefab("ChargeRuby"), Vector3.zero, Quaternion.identity);
+        chargeRuby.name = "ChargeRuby";
+        chargeRuby.GetComponent<ChargeRuby>().parentView = gameObject;
     }
     
     void InviteBtnClicked()
@@ -1319,7 +1319,7 @@ public class IntroMenu : MonoBehaviour
         isEyeAnimation = true;
         eyeAnimationIndex = 0;
         eyeAnimationPingPong = 0;
-        loadingRate = 0;
+        animationTime = 0;
     }
     
     void PackageClicked(GameObject sender)
@@ -1339,10 +1339,10 @@ public class IntroMenu : MonoBehaviour
         	AppManager.Instance.buyingPackageItem = AppManager.Instance.packageItems[packageIndex];
         	gameObject.SetActive(false);
 
-            GameObject scene = (GameObject)Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity);
-            scene.name = "ShopMenuDetail";
-            scene.GetComponent<ShopMenuDetail>().parentView = gameObject;
-            scene.GetComponent<ShopMenuDetail>().CurDetailMode = ShopMenuDetail.DetailMode.BuyPackage;
+            GameObject shopMenuDetail = (GameObject)Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity);
+            shopMenuDetail.name = "ShopMenuDetail";
+            shopMenuDetail.GetComponent<ShopMenuDetail>().parentView = gameObject;
+            shopMenuDetail.GetComponent<ShopMenuDetail>().CurDetailMode = ShopMenuDetail.DetailMode.BuyPackage;
         }
     }
     
@@ -1369,10 +1369,10 @@ public class IntroMenu : MonoBehaviour
         	AppManager.Instance.buyingPackageItem = AppManager.Instance.packageItems[packageIndex];
         	gameObject.SetActive(false);
 
-            GameObject scene = (GameObject)Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity);
-            scene.name = "ShopMenuDetail";
-            scene.GetComponent<ShopMenuDetail>().parentView = gameObject;
-            scene.GetComponent<ShopMenuDetail>().CurDetailMode = ShopMenuDetail.DetailMode.BuyPackage;
+            GameObject shopMenuDetail = (GameObject)Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity);
+            shopMenuDetail.name = "ShopMenuDetail";
+            shopMenuDetail.GetComponent<ShopMenuDetail>().parentView = gameObject;
+            shopMenuDetail.GetComponent<ShopMenuDetail>().CurDetailMode = ShopMenuDetail.DetailMode.BuyPackage;
         }
     }
     
@@ -1440,19 +1440,19 @@ public class IntroMenu : MonoBehaviour
 			if(sender.tag == "0") {
 				gameObject.SetActive(false);
 
-		        GameObject gameMode = (GameObject)Instantiate(Utility.GetPrefab("ChargeRuby"), Vector3.zero, Quaternion.identity);
-		        gameMode.name = "ChargeRuby";
-		        gameMode.GetComponent<ChargeRuby>().parentView = gameObject;
+		        GameObject chargeRuby = (GameObject)Instantiate(Utility.GetPrefab("ChargeRuby"), Vector3.zero, Quaternion.identity);
+		        chargeRuby.name = "ChargeRuby";
+		        chargeRuby.GetComponent<ChargeRuby>().parentView = gameObject;
 			}
 		} else if (myPopup.msgId == MsgId.Msg_PackageUpdate) {
 			if(sender.tag == "0") {
 				AppManager.Instance.buyingPackageItem = AppManager.Instance.packageItems[packageIndex];
 	        	gameObject.SetActive(false);
 	
-	            GameObject scene = (GameObject)Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity);
-	            scene.name = "ShopMenuDetail";
-	            scene.GetComponent<ShopMenuDetail>().parentView = gameObject;
-	            scene.GetComponent<ShopMenuDetail>().CurDetailMode = ShopMenuDetail.DetailMode.BuyPackage;
+	            GameObject shopMenuDetail = (GameObject)Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity);
+	            shopMenuDetail.name = "ShopMenuDetail";
+	            shopMenuDetail.GetComponent<ShopMenuDetail>().parentView = gameObject;
+	            shopMenuDetail.GetComponent<ShopMenuDetail>().CurDetailMode = ShopMenuDetail.DetailMode.BuyPackage;
 			}
 		} else if (myPopup.msgId == MsgId.Msg_AppQuit) {
 			if(sender.tag == "0") {

@@ -309,8 +309,8 @@ public class MyAlbum : MonoBehaviour
             foreach (string f in files)
             {
                 string[] arPath = f.Split('/');
-                string hFile = arPath[arPath.Length-1];
-                string[] arFileName = hFile.Split('.');
+                string fileName = arPath[arPath.Length-1];
+                string[] arFileName = fileName.Split('.');
 
                 if (arFileName[1] == "png")
                 {

@@ -171,19 +171,19 @@ public class ShopMenuDetail : MonoBehaviour {
 		}
 	}
 
-	void ExtractProgress(string zipName) {
-		if (zipName == "T") {
+	void ExtractProgress(string progress) {
+		if (progress == "T") {
 			AppManager.Instance.HideProgressing();
 			PlayerPrefs.SetInt(code + "_zipsize", zipCompSize);
 			if (CurDetailMode == DetailMode.BuyPackage) {
 				AppManager.Instance.buyingPackageItem.isUpdate = false;
 			}
 			this.TopPrevBtnClicked();
-		} else if (zipName == "F") {
+		} else if (progress == "F") {
 			AppManager.Instance.HideProgressing();
 			Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_ExtractingFailed, MsgType.Alert);
 		} else {
-			lblProgress.text = zipName;
+			lblProgress.text = progress;
 		}
 	}
 

@@ -251,13 +251,13 @@ public class ShopMenuMain : MonoBehaviour {
 			Strings.ShowPopupMsg(0, this.gameObject, MsgId.Msg_NetworkUnKnownError , MsgType.Alert);
 		} else {
 			JsonData jData = JsonMapper.ToObject(strJSON);
-			JsonData CMD056Data = JsonMapper.ToObject(jData["CMD005"].ToJson());
+			JsonData CMD005Data = JsonMapper.ToObject(jData["CMD005"].ToJson());
 			AppManager.Instance.shopTopItems.Clear();
 			AppManager.Instance.shopNewItems.Clear();
 			AppManager.Instance.shopBuyedItems.Clear();
 
 
-			for(int i=0; i<CMD056Data.Count; i++) {
+			for(int i=0; i<CMD005Data.Count; i++) {
 				ShopItem item = new ShopItem();
 				
 				item.code = jData["CMD005"][i]["code"].ToString();
@@ -598,10 +598,10 @@ public class ShopMenuMain : MonoBehaviour {
 			AndroidInterface.Instance.HideADBanner ();
 			Globals.isAdBanner = false;
 			this.gameObject.SetActive (false);
-			GameObject ShopMenuDetail = Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity) as GameObject;
-			ShopMenuDetail.name = "ShopMenuDetail";
-			ShopMenuDetail.GetComponent<ShopMenuDetail>().parentView = this.gameObject;
-			ShopMenuDetail.GetComponent<ShopMenuDetail>().CurDetailMode = global::ShopMenuDetail.DetailMode.BuyShopItem;
+			GameObject shopMenuDetail = Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity) as GameObject;
+			shopMenuDetail.name = "ShopMenuDetail";
+			shopMenuDetail.GetComponent<ShopMenuDetail>().parentView = this.gameObject;
+			shopMenuDetail.GetComponent<ShopMenuDetail>().CurDetailMode = ShopMenuDetail.DetailMode.BuyShopItem;
 		}
 	}
 
@@ -650,10 +650,10 @@ public class ShopMenuMain : MonoBehaviour {
 				AndroidInterface.Instance.HideADBanner ();
 				Globals.isAdBanner = false;
 				this.gameObject.SetActive (false);
-				GameObject ShopMenuDetail = Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity) as GameObject;
-				ShopMenuDetail.name = "ShopMenuDetail";
-				ShopMenuDetail.GetComponent<ShopMenuDetail>().parentView = this.gameObject;
-				ShopMenuDetail.GetComponent<ShopMenuDetail>().CurDetailMode = global::ShopMenuDetail.DetailMode.BuyShopItem;
+				GameObject shopMenuDetail = Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity) as GameObject;
+				shopMenuDetail.name = "ShopMenuDetail";
+				shopMenuDetail.GetComponent<ShopMenuDetail>().parentView = this.gameObject;
+				shopMenuDetail.GetComponent<ShopMenuDetail>().CurDetailMode = ShopMenuDetail.DetailMode.BuyShopItem;
 			}
 		}
 	}
@@ -670,10 +670,10 @@ public class ShopMenuMain : MonoBehaviour {
 				Globals.isAdBanner = false;
 				AppManager.Instance.buyingPackageItem = AppManager.Instance.packageItems[packageIndex];
 				this.gameObject.SetActive (false);
-				GameObject ShopMenuDetail = Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity) as GameObject;
-				ShopMenuDetail.name = "ShopMenuDetail";
-				ShopMenuDetail.GetComponent<ShopMenuDetail>().parentView = this.gameObject;
-				ShopMenuDetail.GetComponent<ShopMenuDetail>().CurDetailMode = global::ShopMenuDetail.DetailMode.BuyPackage;
+				GameObject shopMenuDetail = Instantiate(Utility.GetPrefab("ShopMenuDetail"), Vector3.zero, Quaternion.identity) as GameObject;
+				shopMenuDetail.name = "ShopMenuDetail";
+				shopMenuDetail.GetComponent<ShopMenuDetail>().parentView = this.gameObject;
+				shopMenuDetail.GetComponent<ShopMenuDetail>().CurDetailMode = ShopMenuDetail.DetailMode.BuyPackage;
 			}
 		}
 		

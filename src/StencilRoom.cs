@@ -196,7 +196,7 @@ public class StencilRoom : MonoBehaviour
         AppManager.Instance.stencilSelectedItem.saved_stencil_pattern_scale = pattern.transform.localScale;
         AppManager.Instance.stencilSelectedItem.saved_stencil_pattern_rotate = pattern.transform.localRotation;
 
-        Color32[] c1 = ScaleUnityTexture.ScaleLanczos(base2Texture.GetPixels32(), base2Texture.width,
+        Color32[] scaledColors = ScaleUnityTexture.ScaleLanczos(base2Texture.GetPixels32(), base2Texture.width,
             (int)(pattern.transform.localScale.x * base2Texture.width), (int)(pattern.transform.localScale.y * base2Texture.height));
 
         yield return null;
@@ -204,7 +204,7 @@ public class StencilRoom : MonoBehaviour
         Texture2D base3Texture = new Texture2D((int)(pattern.transform.localScale.x * base2Texture.width),
             (int)(pattern.transform.localScale.y * base2Texture.height), TextureFormat.RGBA32, false);
 
-        base3Texture.SetPixels32(c1);
+        base3Texture.SetPixels32(scaledColors);
         base3Texture.Apply();
 
         yield return null;
@@ -226,10 +226,10 @@ public class StencilRoom : MonoBehaviour
         yield return null;
 
         float angle = 0;
-        Vector3 vc3 = Vector3.zero;
-        pattern.transform.localRotation.ToAngleAxis(out angle, out vc3);
+        Vector3 axis = Vector3.zero;
+        pattern.transform.localRotation.ToAngleAxis(out angle, out axis);
 
-        baseTexture = TextureHelper.RotateTexture(base4Texture, -angle * vc3.z);
+        baseTexture = TextureHelper.RotateTexture(base4Texture, -angle * axis.z);
         yield return null;
 
         int startX = 0;

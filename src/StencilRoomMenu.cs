@@ -174,28 +174,28 @@ public class StencilRoomMenu : MonoBehaviour
         this.sprBar.GetComponent<UISprite>().atlas = resAtlas;
         this.sprBar.GetComponent<UISprite>().MakePixelPerfect();
 
-        UIAtlas resAtlas2 = null;
+        UIAtlas helpAtlas = null;
         if (strLanguage == "eng")
         {
-            resAtlas2 = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Eng");
+            helpAtlas = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Eng");
         }
         else if (strLanguage == "chn_gan")
         {
-            resAtlas2 = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Chn_bun");
+            helpAtlas = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Chn_bun");
         }
         else if (strLanguage == "jpn")
         {
-            resAtlas2 = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Jpn");
+            helpAtlas = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Jpn");
         }
         else
         {
-            resAtlas2 = Utility.GetAtlas("AtlasNGUI/AtlasHelp");
+            helpAtlas = Utility.GetAtlas("AtlasNGUI/AtlasHelp");
         }
 
-        this.sprHelp0Bot.GetComponent<UISprite>().atlas = resAtlas2;
+        this.sprHelp0Bot.GetComponent<UISprite>().atlas = helpAtlas;
         this.sprHelp0Bot.GetComponent<UISprite>().MakePixelPerfect();
 
-        this.sprHelp0Top.GetComponent<UISprite>().atlas = resAtlas2;
+        this.sprHelp0Top.GetComponent<UISprite>().atlas = helpAtlas;
         this.sprHelp0Top.GetComponent<UISprite>().MakePixelPerfect();
     }
 
@@ -919,9 +919,9 @@ public class StencilRoomMenu : MonoBehaviour
     private void PopupBtnClicked(GameObject sender)
     {
         GameObject sendParent = sender.transform.parent.gameObject;
-        PopupManager uiManager = sendParent.GetComponent<PopupManager>();
+        PopupManager popupManager = sendParent.GetComponent<PopupManager>();
 
-        switch (uiManager.msgId)
+        switch (popupManager.msgId)
         {
             case MsgId.Msg_BuyLifePackage:
                 if (sender.tag == "0")
@@ -984,6 +984,6 @@ public class StencilRoomMenu : MonoBehaviour
                 break;
         }
 
-        UnityEngine.Object.Destroy(uiManager.uiRoot);
+        UnityEngine.Object.Destroy(popupManager.uiRoot);
     }
 }

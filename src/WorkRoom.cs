@@ -924,22 +924,22 @@ public class WorkRoom : MonoBehaviour
 	public bool ChangableOrderIndexToBack(GameObject item)
 	{
 		DItem di = item.GetComponent<WorkRoomItem>().designItem;
-		List<GameObject>	designItem		= null;
+		List<GameObject>	depthItems		= null;
 		int			orderIndex	= (int) di.orderIndex;
 		
 		if(orderIndex == 0)
 		{
-			designItem = depth0Items;
+			depthItems = depth0Items;
 		}
 		else
 		{
-			designItem = depth1Items;
+			depthItems = depth1Items;
 		}
 		
 		int		itemIndex	= -1;
-		itemIndex	= designItem.IndexOf(item);
+		itemIndex	= depthItems.IndexOf(item);
 		
-		if(itemIndex >= 0 && itemIndex<designItem.Count)
+		if(itemIndex >= 0 && itemIndex<depthItems.Count)
 		{
 			if(itemIndex > 0)
 			{
@@ -956,21 +956,21 @@ public class WorkRoom : MonoBehaviour
 	public int GetChangableCountToBack(GameObject item)
 	{
 		DItem di = item.GetComponent<WorkRoomItem>().designItem;
-		List<GameObject>	designItem		= null;
+		List<GameObject>	depthItems		= null;
 		int			orderIndex	= (int) di.orderIndex;
 		
 		if(orderIndex == 0)
 		{
-			designItem = depth0Items;
+			depthItems = depth0Items;
 		}
 		else
 		{
-			designItem = depth1Items;
+			depthItems = depth1Items;
 		}
 		
 		int		changeCount = 0;
 
-		foreach(GameObject tmpObject in designItem)
+		foreach(GameObject tmpObject in depthItems)
 		{
 			DItem tmpDI = tmpObject.GetComponent<WorkRoomItem>().DesignItem;
 
@@ -989,24 +989,24 @@ public class WorkRoom : MonoBehaviour
 	public bool ChangableOrderIndexToFront(GameObject item)
 	{
 		DItem di = item.GetComponent<WorkRoomItem>().designItem;
-		List<GameObject>	designItem		= null;
+		List<GameObject>	depthItems		= null;
 		int			orderIndex	= (int) di.orderIndex;
 		
 		if(orderIndex == 0)
 		{
-			designItem = depth0Items;
+			depthItems = depth0Items;
 		}
 		else
 		{
-			designItem = depth1Items;
+			depthItems = depth1Items;
 		}
 		
 		int			itemIndex	= -1;
-		itemIndex				= designItem.IndexOf(item);
+		itemIndex				= depthItems.IndexOf(item);
 		
-		if(itemIndex >= 0 && itemIndex < designItem.Count)
+		if(itemIndex >= 0 && itemIndex < depthItems.Count)
 		{
-			if(itemIndex < designItem.Count-1)
+			if(itemIndex < depthItems.Count-1)
 			{
 				return true;
 			}
@@ -1021,21 +1021,21 @@ public class WorkRoom : MonoBehaviour
 	public int GetChangableCountToFront(GameObject item)
 	{
 		DItem di = item.GetComponent<WorkRoomItem>().designItem;
-		List<GameObject>	designItem		= null;
+		List<GameObject>	depthItems		= null;
 		int			orderIndex	= (int) di.orderIndex;
 		
 		if(orderIndex == 0)
 		{
-			designItem = depth0Items;
+			depthItems = depth0Items;
 		}
 		else
 		{
-			designItem = depth1Items;
+			depthItems = depth1Items;
 		}
 		
 		int		changeCount = 0;
 		
-		foreach(GameObject tmpObject in designItem)
+		foreach(GameObject tmpObject in depthItems)
 		{
 			DItem tmpDI = tmpObject.GetComponent<WorkRoomItem>().DesignItem;
 			
@@ -1054,30 +1054,30 @@ public class WorkRoom : MonoBehaviour
 	public void ChangeOrderIndexWorkItem(GameObject item, bool front)
 	{
 		DItem			di				= item.GetComponent<WorkRoomItem>().designItem;
-		List<GameObject>	designItem		= null;
+		List<GameObject>	depthItems		= null;
 		int			orderIndex	= (int) di.orderIndex;
 		
 		if(orderIndex == 0)
 		{
-			designItem = depth0Items;
+			depthItems = depth0Items;
 		}
 		else
 		{
-			designItem = depth1Items;
+			depthItems = depth1Items;
 		}
 		
-		if(designItem != null)
+		if(depthItems != null)
 		{
 			int		itemIndex	= -1;
-			itemIndex	= designItem.IndexOf(item);
+			itemIndex	= depthItems.IndexOf(item);
 			
-			if(itemIndex >= 0 && itemIndex<designItem.Count)
+			if(itemIndex >= 0 && itemIndex<depthItems.Count)
 			{
 				if(front)
 				{
-					if(itemIndex < designItem.Count-1)
+					if(itemIndex < depthItems.Count-1)
 					{
-						foreach(GameObject tmpObject in designItem)
+						foreach(GameObject tmpObject in depthItems)
 						{
 							Debug.Log("front 1 - name : " + tmpObject.GetComponent<WorkRoomItem>().DesignItem.itemName + ", order : " + tmpObject.GetComponent<WorkRoomItem>().DesignItem.orderIndex );
 						}
@@ -1085,11 +1085,11 @@ public class WorkRoom : MonoBehaviour
 						int targetIndex0 = itemIndex;
 						int targetIndex1 = itemIndex+1;
 						
-						float swapOrder = designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex;
-						designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex = designItem[targetIndex1].GetComponent<WorkRoomItem>().designItem.orderIndex;
-						designItem[targetIndex0].transform.localPosition = new Vector3(designItem[targetIndex0].transform.localPosition.x, designItem[targetIndex0].transform.localPosition.y, designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex );
-						designItem[targetIndex1].GetComponent<WorkRoomItem>().designItem.orderIndex = swapOrder;
-						designItem[targetIndex1].transform.localPosition = new Vector3(designItem[targetIndex1].transform.localPosition.x, designItem[targetIndex1].transform.localPosition.y, swapOrder);
+						float swapOrder = depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex;
+						depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex = depthItems[targetIndex1].GetComponent<WorkRoomItem>().designItem.orderIndex;
+						depthItems[targetIndex0].transform.localPosition = new Vector3(depthItems[targetIndex0].transform.localPosition.x, depthItems[targetIndex0].transform.localPosition.y, depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex );
+						depthItems[targetIndex1].GetComponent<WorkRoomItem>().designItem.orderIndex = swapOrder;
+						depthItems[targetIndex1].transform.localPosition = new Vector3(depthItems[targetIndex1].transform.localPosition.x, depthItems[targetIndex1].transform.localPosition.y, swapOrder);
 						
 						if(orderIndex == 0)
 						{
@@ -1107,7 +1107,7 @@ public class WorkRoom : MonoBehaviour
 				{
 					if(itemIndex > 0)
 					{
-						foreach(GameObject tmpObject in designItem)
+						foreach(GameObject tmpObject in depthItems)
 						{
 							Debug.Log("back 1 - name : " + tmpObject.GetComponent<WorkRoomItem>().DesignItem.itemName + ", order : " + tmpObject.GetComponent<WorkRoomItem>().DesignItem.orderIndex );
 						}
@@ -1115,11 +1115,11 @@ public class WorkRoom : MonoBehaviour
 						int targetIndex0 = itemIndex;
 						int targetIndex1 = itemIndex-1;
 						
-						float swapOrder = designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex;
-						designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex = designItem[targetIndex1].GetComponent<WorkRoomItem>().designItem.orderIndex;
-						designItem[targetIndex0].transform.localPosition = new Vector3(designItem[targetIndex0].transform.localPosition.x, designItem[targetIndex0].transform.localPosition.y, designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex );
-						designItem[targetIndex1].GetComponent<WorkRoomItem>().designItem.orderIndex = swapOrder;
-						designItem[targetIndex1].transform.localPosition = new Vector3(designItem[targetIndex1].transform.localPosition.x, designItem[targetIndex1].transform.localPosition.y, swapOrder);
+						float swapOrder = depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex;
+						depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex = depthItems[targetIndex1].GetComponent<WorkRoomItem>().designItem.orderIndex;
+						depthItems[targetIndex0].transform.localPosition = new Vector3(depthItems[targetIndex0].transform.localPosition.x, depthItems[targetIndex0].transform.localPosition.y, depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex );
+						depthItems[targetIndex1].GetComponent<WorkRoomItem>().designItem.orderIndex = swapOrder;
+						depthItems[targetIndex1].transform.localPosition = new Vector3(depthItems[targetIndex1].transform.localPosition.x, depthItems[targetIndex1].transform.localPosition.y, swapOrder);
 						
 						if(orderIndex == 0)
 						{
@@ -1143,43 +1143,43 @@ public class WorkRoom : MonoBehaviour
 	public void ChangeOrderTopIndexWorkItem(GameObject item, bool front)
 	{
 		DItem			di				= item.GetComponent<WorkRoomItem>().designItem;
-		List<GameObject>	designItem		= null;
+		List<GameObject>	depthItems		= null;
 		int			orderIndex	= (int) di.orderIndex;
 		
 		if(orderIndex == 0)
 		{
-			designItem = depth0Items;
+			depthItems = depth0Items;
 		}
 		else
 		{
-			designItem = depth1Items;
+			depthItems = depth1Items;
 		}
 		
-		if(designItem != null)
+		if(depthItems != null)
 		{
 			int		itemIndex	= -1;
-			itemIndex	= designItem.IndexOf(item);
+			itemIndex	= depthItems.IndexOf(item);
 			
-			if(itemIndex >= 0 && itemIndex<designItem.Count)
+			if(itemIndex >= 0 && itemIndex<depthItems.Count)
 			{
 				if(front)
 				{
-					if(itemIndex < designItem.Count-1)
+					if(itemIndex < depthItems.Count-1)
 					{
-						foreach(GameObject tmpObject in designItem)
+						foreach(GameObject tmpObject in depthItems)
 						{
 							Debug.Log("front 1 - name : " + tmpObject.GetComponent<WorkRoomItem>().DesignItem.itemName + ", order : " + tmpObject.GetComponent<WorkRoomItem>().DesignItem.orderIndex );
 						}
 						
 						int targetIndex0 = itemIndex;
 						
-						for(int i=targetIndex0+1; i<designItem.Count; i++)
+						for(int i=targetIndex0+1; i<depthItems.Count; i++)
 						{
-							float swapOrder = designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex;
-							designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex = designItem[i].GetComponent<WorkRoomItem>().designItem.orderIndex;
-							designItem[targetIndex0].transform.localPosition = new Vector3(designItem[targetIndex0].transform.localPosition.x, designItem[targetIndex0].transform.localPosition.y, designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex );
-							designItem[i].GetComponent<WorkRoomItem>().designItem.orderIndex = swapOrder;
-							designItem[i].transform.localPosition = new Vector3(designItem[i].transform.localPosition.x, designItem[i].transform.localPosition.y, swapOrder);
+							float swapOrder = depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex;
+							depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex = depthItems[i].GetComponent<WorkRoomItem>().designItem.orderIndex;
+							depthItems[targetIndex0].transform.localPosition = new Vector3(depthItems[targetIndex0].transform.localPosition.x, depthItems[targetIndex0].transform.localPosition.y, depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex );
+							depthItems[i].GetComponent<WorkRoomItem>().designItem.orderIndex = swapOrder;
+							depthItems[i].transform.localPosition = new Vector3(depthItems[i].transform.localPosition.x, depthItems[i].transform.localPosition.y, swapOrder);
 							
 							if(orderIndex == 0)
 							{
@@ -1200,7 +1200,7 @@ public class WorkRoom : MonoBehaviour
 				{
 					if(itemIndex > 0)
 					{
-						foreach(GameObject tmpObject in designItem)
+						foreach(GameObject tmpObject in depthItems)
 						{
 							Debug.Log("back 1 - name : " + tmpObject.GetComponent<WorkRoomItem>().DesignItem.itemName + ", order : " + tmpObject.GetComponent<WorkRoomItem>().DesignItem.orderIndex );
 						}
@@ -1209,11 +1209,11 @@ public class WorkRoom : MonoBehaviour
 						
 						for(int i=targetIndex0-1;i>=0;i--)
 						{
-							float swapOrder = designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex;
-							designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex = designItem[i].GetComponent<WorkRoomItem>().designItem.orderIndex;
-							designItem[targetIndex0].transform.localPosition = new Vector3(designItem[targetIndex0].transform.localPosition.x, designItem[targetIndex0].transform.localPosition.y, designItem[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex );
-							designItem[i].GetComponent<WorkRoomItem>().designItem.orderIndex = swapOrder;
-							designItem[i].transform.localPosition = new Vector3(designItem[i].transform.localPosition.x, designItem[i].transform.localPosition.y, swapOrder);
+							float swapOrder = depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex;
+							depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex = depthItems[i].GetComponent<WorkRoomItem>().designItem.orderIndex;
+							depthItems[targetIndex0].transform.localPosition = new Vector3(depthItems[targetIndex0].transform.localPosition.x, depthItems[targetIndex0].transform.localPosition.y, depthItems[targetIndex0].GetComponent<WorkRoomItem>().designItem.orderIndex );
+							depthItems[i].GetComponent<WorkRoomItem>().designItem.orderIndex = swapOrder;
+							depthItems[i].transform.localPosition = new Vector3(depthItems[i].transform.localPosition.x, depthItems[i].transform.localPosition.y, swapOrder);
 							
 							if(orderIndex == 0)
 							{

@@ -296,221 +296,221 @@ public class WorkRoomMenu : MonoBehaviour
     private void SetLanguages()
     {
         string strLanguageCode = Utility.GetLanguage();
-        UIAtlas atlas_0 = null;
+        UIAtlas atlas = null;
         if (strLanguageCode == "eng")
         {
-            atlas_0 = Utility.GetAtlas("AtlasNGUI/AtlasWorkRoomMenu_Eng");
+            atlas = Utility.GetAtlas("AtlasNGUI/AtlasWorkRoomMenu_Eng");
         }
         else if (strLanguageCode == "chn_gan")
         {
-            atlas_0 = Utility.GetAtlas("AtlasNGUI/AtlasWorkRoomMenu_Chn_bun");
+            atlas = Utility.GetAtlas("AtlasNGUI/AtlasWorkRoomMenu_Chn_bun");
         }
         else if (strLanguageCode == "jpn")
         {
-            atlas_0 = Utility.GetAtlas("AtlasNGUI/AtlasWorkRoomMenu_Jpn");
+            atlas = Utility.GetAtlas("AtlasNGUI/AtlasWorkRoomMenu_Jpn");
         }
         else
         {
-            atlas_0 = Utility.GetAtlas("AtlasNGUI/AtlasWorkRoomMenu");
+            atlas = Utility.GetAtlas("AtlasNGUI/AtlasWorkRoomMenu");
         }
 
-        Utility.FindGameObject(this.dressMenuButton, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.dressMenuButton, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.dressMenuButton, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.hairMenuButton, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.hairMenuButton, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.hairMenuButton, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.accessoryMenuButton, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.accessoryMenuButton, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.accessoryMenuButton, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.backgroundMenuButton, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.backgroundMenuButton, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.backgroundMenuButton, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.decoMenuButton, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.decoMenuButton, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.decoMenuButton, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.faceMenuButton, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.faceMenuButton, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.faceMenuButton, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.accessoryTab1_Stencil, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.accessoryTab1_Stencil, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.accessoryTab1_Stencil, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.accessoryTab1_Stencil, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.accessoryTab1_Stencil, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.accessoryTab1_Stencil, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.accessoryTab2_Jewerly, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.accessoryTab2_Jewerly, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.accessoryTab2_Jewerly, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.accessoryTab2_Jewerly, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.accessoryTab2_Jewerly, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.accessoryTab2_Jewerly, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.accessoryTab3_BagShoes, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.accessoryTab3_BagShoes, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.accessoryTab3_BagShoes, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.accessoryTab3_BagShoes, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.accessoryTab3_BagShoes, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.accessoryTab3_BagShoes, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.accessoryTab4_Etc, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.accessoryTab4_Etc, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.accessoryTab4_Etc, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.accessoryTab4_Etc, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.accessoryTab4_Etc, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.accessoryTab4_Etc, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 		
-		Utility.FindGameObject(this.backgroundTab1_Bg, "Background").GetComponent<UISprite>().atlas = atlas_0;
+		Utility.FindGameObject(this.backgroundTab1_Bg, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.backgroundTab1_Bg, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.backgroundTab1_Bg, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.backgroundTab1_Bg, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.backgroundTab1_Bg, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.backgroundTab2_Line, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.backgroundTab2_Line, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.backgroundTab2_Line, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.backgroundTab2_Line, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.backgroundTab2_Line, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.backgroundTab2_Line, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.backgroundTab3_Load, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.backgroundTab3_Load, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.backgroundTab3_Load, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.backgroundTab3_Load, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.backgroundTab3_Load, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.backgroundTab3_Load, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.btnBackgroundCamera, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.btnBackgroundCamera, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.btnBackgroundCamera, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.btnBackgroundGallery, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.btnBackgroundGallery, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.btnBackgroundGallery, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.decoTab1_Sticker, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.decoTab1_Sticker, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.decoTab1_Sticker, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.decoTab1_Sticker, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.decoTab1_Sticker, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.decoTab1_Sticker, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.decoTab2_Frame, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.decoTab2_Frame, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.decoTab2_Frame, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.decoTab2_Frame, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.decoTab2_Frame, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.decoTab2_Frame, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.decoTab3_SpeechBubble, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.decoTab3_SpeechBubble, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.decoTab3_SpeechBubble, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.decoTab3_SpeechBubble, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.decoTab3_SpeechBubble, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.decoTab3_SpeechBubble, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.decoTab4_Text, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.decoTab4_Text, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.decoTab4_Text, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.decoTab4_Text, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.decoTab4_Text, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.decoTab4_Text, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 		
-		Utility.FindGameObject(this.dressTab1_Stencil, "Background").GetComponent<UISprite>().atlas = atlas_0;
+		Utility.FindGameObject(this.dressTab1_Stencil, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.dressTab1_Stencil, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.dressTab1_Stencil, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.dressTab1_Stencil, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.dressTab1_Stencil, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.dressTab2_Dress, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.dressTab2_Dress, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.dressTab2_Dress, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.dressTab2_Dress, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.dressTab2_Dress, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.dressTab2_Dress, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.dressTab3_Etc, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.dressTab3_Etc, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.dressTab3_Etc, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.dressTab3_Etc, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.dressTab3_Etc, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.dressTab3_Etc, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.btnFaceCamera, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.btnFaceCamera, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.btnFaceCamera, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.btnFaceGallery, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.btnFaceGallery, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.btnFaceGallery, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.btnFaceOff, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.btnFaceOff, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.btnFaceOff, "Background").GetComponent<UISprite>().MakePixelPerfect();
 		
-		Utility.FindGameObject(this.hairTab1_Stencil, "Background").GetComponent<UISprite>().atlas = atlas_0;
+		Utility.FindGameObject(this.hairTab1_Stencil, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.hairTab1_Stencil, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.hairTab1_Stencil, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.hairTab1_Stencil, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.hairTab1_Stencil, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.hairTab2_HairStyle, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.hairTab2_HairStyle, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.hairTab2_HairStyle, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.hairTab2_HairStyle, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.hairTab2_HairStyle, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.hairTab2_HairStyle, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.hairTab3_HairDeco, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.hairTab3_HairDeco, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.hairTab3_HairDeco, "Background").GetComponent<UISprite>().MakePixelPerfect();
-        Utility.FindGameObject(this.hairTab3_HairDeco, "Checkmark").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.hairTab3_HairDeco, "Checkmark").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.hairTab3_HairDeco, "Checkmark").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.btnItemToBack, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.btnItemToBack, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.btnItemToBack, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.btnItemBack, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.btnItemBack, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.btnItemBack, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.btnItemToFront, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.btnItemToFront, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.btnItemToFront, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.btnItemFront, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.btnItemFront, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.btnItemFront, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.btnItemEdit, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.btnItemEdit, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.btnItemEdit, "Background").GetComponent<UISprite>().MakePixelPerfect();
 
-        Utility.FindGameObject(this.btnItemDelete, "Background").GetComponent<UISprite>().atlas = atlas_0;
+        Utility.FindGameObject(this.btnItemDelete, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.btnItemDelete, "Background").GetComponent<UISprite>().MakePixelPerfect();
 		
-		this.sprTitleText.GetComponent<UISprite>().atlas = atlas_0;
+		this.sprTitleText.GetComponent<UISprite>().atlas = atlas;
         this.sprTitleText.GetComponent<UISprite>().MakePixelPerfect();
 		
-		Utility.FindGameObject(this.topBtnHome, "Background").GetComponent<UISprite>().atlas = atlas_0;
+		Utility.FindGameObject(this.topBtnHome, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.topBtnHome, "Background").GetComponent<UISprite>().MakePixelPerfect();
 		
-		Utility.FindGameObject(this.topBtnSave, "Background").GetComponent<UISprite>().atlas = atlas_0;
+		Utility.FindGameObject(this.topBtnSave, "Background").GetComponent<UISprite>().atlas = atlas;
         Utility.FindGameObject(this.topBtnSave, "Background").GetComponent<UISprite>().MakePixelPerfect();
 		
-		UIAtlas atlas_1 = null;
+		UIAtlas textInputAtlas = null;
         if (strLanguageCode == "eng")
         {
-            atlas_1 = Utility.GetAtlas("AtlasNGUI/AtlasTextInput_Eng");
+            textInputAtlas = Utility.GetAtlas("AtlasNGUI/AtlasTextInput_Eng");
         }
         else if (strLanguageCode == "chn_gan")
         {
-            atlas_1 = Utility.GetAtlas("AtlasNGUI/AtlasTextInput_Chn_bun");
+            textInputAtlas = Utility.GetAtlas("AtlasNGUI/AtlasTextInput_Chn_bun");
         }
         else if (strLanguageCode == "jpn")
         {
-            atlas_1 = Utility.GetAtlas("AtlasNGUI/AtlasTextInput_Jpn");
+            textInputAtlas = Utility.GetAtlas("AtlasNGUI/AtlasTextInput_Jpn");
         }
         else
         {
-            atlas_1 = Utility.GetAtlas("AtlasNGUI/AtlasTextInput");
+            textInputAtlas = Utility.GetAtlas("AtlasNGUI/AtlasTextInput");
         }
 
-        Utility.FindGameObject(this.textInputRoot, "SprBg").GetComponent<UISprite>().atlas = atlas_1;
+        Utility.FindGameObject(this.textInputRoot, "SprBg").GetComponent<UISprite>().atlas = textInputAtlas;
         Utility.FindGameObject(this.textInputRoot, "SprBg").GetComponent<UISprite>().MakePixelPerfect();
 		
-		UIAtlas atlas_2 = null;
+		UIAtlas helpAtlas = null;
         if (strLanguageCode == "eng")
         {
-            atlas_2 = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Eng");
+            helpAtlas = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Eng");
         }
         else if (strLanguageCode == "chn_gan")
         {
-            atlas_2 = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Chn_bun");
+            helpAtlas = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Chn_bun");
         }
         else if (strLanguageCode == "jpn")
         {
-            atlas_2 = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Jpn");
+            helpAtlas = Utility.GetAtlas("AtlasNGUI/AtlasHelp_Jpn");
         }
         else
         {
-            atlas_2 = Utility.GetAtlas("AtlasNGUI/AtlasHelp");
+            helpAtlas = Utility.GetAtlas("AtlasNGUI/AtlasHelp");
         }
 
-        this.sprHelp0Bot_Menu.GetComponent<UISprite>().atlas = atlas_2;
+        this.sprHelp0Bot_Menu.GetComponent<UISprite>().atlas = helpAtlas;
         this.sprHelp0Bot_Menu.GetComponent<UISprite>().MakePixelPerfect();
-		this.sprHelp1Bot_DressTab.GetComponent<UISprite>().atlas = atlas_2;
+		this.sprHelp1Bot_DressTab.GetComponent<UISprite>().atlas = helpAtlas;
         this.sprHelp1Bot_DressTab.GetComponent<UISprite>().MakePixelPerfect();
-		this.sprHelp3Bot_BgTab.GetComponent<UISprite>().atlas = atlas_2;
+		this.sprHelp3Bot_BgTab.GetComponent<UISprite>().atlas = helpAtlas;
         this.sprHelp3Bot_BgTab.GetComponent<UISprite>().MakePixelPerfect();
-		this.sprHelp4Bot_FaceInput.GetComponent<UISprite>().atlas = atlas_2;
+		this.sprHelp4Bot_FaceInput.GetComponent<UISprite>().atlas = helpAtlas;
         this.sprHelp4Bot_FaceInput.GetComponent<UISprite>().MakePixelPerfect();
-		this.sprHelp0Right_TipScale.GetComponent<UISprite>().atlas = atlas_2;
+		this.sprHelp0Right_TipScale.GetComponent<UISprite>().atlas = helpAtlas;
         this.sprHelp0Right_TipScale.GetComponent<UISprite>().MakePixelPerfect();
-		this.sprHelp2Right_ItemMenu.GetComponent<UISprite>().atlas = atlas_2;
+		this.sprHelp2Right_ItemMenu.GetComponent<UISprite>().atlas = helpAtlas;
         this.sprHelp2Right_ItemMenu.GetComponent<UISprite>().MakePixelPerfect();
-		this.sprHelp0Top_Btn.GetComponent<UISprite>().atlas = atlas_2;
+		this.sprHelp0Top_Btn.GetComponent<UISprite>().atlas = helpAtlas;
         this.sprHelp0Top_Btn.GetComponent<UISprite>().MakePixelPerfect();
     }
 
@@ -1292,17 +1292,17 @@ public class WorkRoomMenu : MonoBehaviour
                 {
                     string fFullName = slist.GetKey(j).ToString();
 
-                    string[] strFoo = fFullName.Split('/');
-                    string fName = strFoo[strFoo.Length - 1];
+                    string[] pathParts = fFullName.Split('/');
+                    string fName = pathParts[pathParts.Length - 1];
 
                     string[] strEx = fName.Split('.');
                     if (strEx[1] == "png") // png 파일
                     {
-                        string[] strIntine = strEx[0].Split('_');
+                        string[] nameParts = strEx[0].Split('_');
 
-                        if (strIntine.Length == 9)
+                        if (nameParts.Length == 9)
                         {
-                            if (strIntine[1] == AppManager.Instance.avatarSelected || strIntine[1] == "99")
+                            if (nameParts[1] == AppManager.Instance.avatarSelected || nameParts[1] == "99")
                             {
                                 GameObject scrollItemAdd =
                                     (GameObject)GameObject.Instantiate(Utility.GetPrefab("TabMenuScrollItem"),
@@ -1570,7 +1570,7 @@ public class WorkRoomMenu : MonoBehaviour
                 if (isPackageLock == true)
                 {
                     GameObject go = null;
-                    int lockedIndex = 0;
+                    int unlockedCount = 0;
 
                     for (int j = 0; j < this.tabMenuScrollItemList.Count; ++j)
                     {
@@ -1580,27 +1580,27 @@ public class WorkRoomMenu : MonoBehaviour
 
                             if (this.tabMenuScrollItemList.Count > 9)
                             {
-                                if (lockedIndex > 9)
+                                if (unlockedCount > 9)
                                 {
-                                    go.name = Convert.ToString(lockedIndex);
+                                    go.name = Convert.ToString(unlockedCount);
                                 }
                                 else
                                 {
-                                    go.name = "0" + Convert.ToString(lockedIndex);
+                                    go.name = "0" + Convert.ToString(unlockedCount);
                                 }
                             }
                             else
                             {
-                                go.name = Convert.ToString(lockedIndex);
+                                go.name = Convert.ToString(unlockedCount);
                             }
 
                             tabMenuScrollItemList[j] = go;
 
-                            ++lockedIndex;
+                            ++unlockedCount;
                         }
                     }
 
-                    int lastIndex = 0;
+                    int lockedCount = 0;
 
                     for (int j = 0; j < this.tabMenuScrollItemList.Count; ++j)
                     {
@@ -1608,27 +1608,27 @@ public class WorkRoomMenu : MonoBehaviour
                         {
                             go = tabMenuScrollItemList[j];
 
-                            go.name = Convert.ToString(lockedIndex + lastIndex);
+                            go.name = Convert.ToString(unlockedCount + lockedCount);
 
                             if (this.tabMenuScrollItemList.Count > 9)
                             {
-                                if (lockedIndex + lastIndex > 9)
+                                if (unlockedCount + lockedCount > 9)
                                 {
-                                    go.name = Convert.ToString(lockedIndex + lastIndex);
+                                    go.name = Convert.ToString(unlockedCount + lockedCount);
                                 }
                                 else
                                 {
-                                    go.name = "0" + Convert.ToString(lockedIndex + lastIndex);
+                                    go.name = "0" + Convert.ToString(unlockedCount + lockedCount);
                                 }
                             }
                             else
                             {
-                                go.name = Convert.ToString(lockedIndex + lastIndex);
+                                go.name = Convert.ToString(unlockedCount + lockedCount);
                             }
 
                             tabMenuScrollItemList[j] = go;
 
-                            ++lastIndex;
+                            ++lockedCount;
                         }
                     }
                 }
@@ -1982,8 +1982,8 @@ public class WorkRoomMenu : MonoBehaviour
         // -- HELP
         if (this.BottomMenuSelected == BottomMenu.Dress)
         {
-            int flagA = PlayerPrefs.GetInt("designer_help_1", 0);
-            if (flagA == 0)
+            int helpTipShow = PlayerPrefs.GetInt("designer_help_1", 0);
+            if (helpTipShow == 0)
             {
                 PlayerPrefs.SetInt("designer_help_1", 1);
                 this.ShowHelp1_DressTab();
@@ -1991,8 +1991,8 @@ public class WorkRoomMenu : MonoBehaviour
         }
         else if (this.BottomMenuSelected == BottomMenu.Background)
         {
-            int flagB = PlayerPrefs.GetInt("designer_help_3", 0);
-            if (flagB == 0)
+            int helpTipShow = PlayerPrefs.GetInt("designer_help_3", 0);
+            if (helpTipShow == 0)
             {
                 PlayerPrefs.SetInt("designer_help_3", 1);
                 this.ShowHelp3_BgTab();
@@ -2000,8 +2000,8 @@ public class WorkRoomMenu : MonoBehaviour
         }
         else if (this.BottomMenuSelected == BottomMenu.Face)
         {
-            int flagC = PlayerPrefs.GetInt("designer_help_4", 0);
-            if (flagC == 0)
+            int helpTipShow = PlayerPrefs.GetInt("designer_help_4", 0);
+            if (helpTipShow == 0)
             {
                 PlayerPrefs.SetInt("designer_help_4", 1);
                 this.ShowHelp4_FaceMenu();
@@ -2526,8 +2526,8 @@ public class WorkRoomMenu : MonoBehaviour
         if (this.workRoom.loadingSavedItem == false)
         {
             // help ( item menu )
-            int flagD = PlayerPrefs.GetInt("designer_help_2", 0);
-            if (flagD == 0 && this.BottomMenuSelected == BottomMenu.None)
+            int helpTipShow = PlayerPrefs.GetInt("designer_help_2", 0);
+            if (helpTipShow == 0 && this.BottomMenuSelected == BottomMenu.None)
             {
                 PlayerPrefs.SetInt("designer_help_2", 1);
                 this.ShowHelp2_ItemMenu();
@@ -2877,8 +2877,8 @@ public class WorkRoomMenu : MonoBehaviour
         {
             foreach (string fFullName in files)
             {
-                string[] strFoo = fFullName.Split('/');
-                string fName = strFoo[strFoo.Length - 1];
+                string[] pathParts = fFullName.Split('/');
+                string fName = pathParts[pathParts.Length - 1];
 
                 string[] strEx = fName.Split('.');
                 if (strEx[1] == "png") // png 파일
@@ -2978,12 +2978,12 @@ public class WorkRoomMenu : MonoBehaviour
         yield return null;
 
         /* scale 480x630 */
-        Color32[] c1 = ScaleUnityTexture.ScaleLanczos(workRoomScreen.GetPixels32(),
+        Color32[] scaledColors = ScaleUnityTexture.ScaleLanczos(workRoomScreen.GetPixels32(),
                                                         (int)(point2.x - point1.x),
                                                         480,
                                                         630);
         Texture2D scaledTexture = new Texture2D(480, 630, TextureFormat.RGBA32, false);
-        scaledTexture.SetPixels32(c1);
+        scaledTexture.SetPixels32(scaledColors);
         scaledTexture.Apply();
 
         yield return null;
